@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using UnityEngine;
+using MonoBehaviours;
+using JetBrains.Annotations;
+
+public static class SaveManager
+{
+	private const string saveDirectory = "Assets/Saves";
+	private const string fileName = "GameSave.bin";
+	private const string backupFileName = "BackupGameSave.bin";
+
+	
+	public static bool SaveToDisk(MainSaveState saveState) {
+		BinaryFormatter bf = new BinaryFormatter();
+		string saveDirectory = Application.persistentDataPath + "/";
+		try {
+			using (Stream stream = File.Open(saveDirectory + fileName, FileMode.Create)) {
+				bf.Serialize(stream, saveState);
+			}
+			File.Copy(saveDirectory + fileName, saveDirectory + backupFileName, true);
+			return true;
+		}
+		catch (IOException e) {
+			Debug.Log(e);
+			Debug.Log("GameSave.bin could not be saved!");
+		}
+		return false;
+	}
+
+	[CanBeNull]
+	public static MainSaveState LoadListFromDisk() {
+		BinaryFormatter bf = new BinaryFormatter();
+		string saveDirectory = Application.persistentDataPath + "/";
+		try {
+			if (File.Exists(saveDirectory + fileName)) {
+				using (Stream stream = File.Open(saveDirectory + fileName, FileMode.Open)) {
+					MainSaveState saveState = (MainSaveState) bf.Deserialize(stream);
+					return saveState;
+				}
+			}
+			Debug.Log("Save file could not be found, checking for backup.");
+			if (File.Exists(saveDirectory + backupFileName)) {
+				using (Stream stream = File.Open(saveDirectory + backupFileName, FileMode.Open)) {
+					MainSaveState saveState = (MainSaveState) bf.Deserialize(stream);
+					return saveState;
+				}
+			}
+		}
+		catch {
+			try {
+				Debug.Log("Save file could not be found, checking for backup.");
+				if (File.Exists(saveDirectory + backupFileName)) {
+					using (Stream stream = File.Open(saveDirectory + backupFileName, FileMode.Open)) {
+						MainSaveState saveState = (MainSaveState) bf.Deserialize(stream);
+						return saveState;
+					}
+				}
+			}
+			catch {
+				Debug.Log("Save file could not be found, starting new game.");
+			}
+		}
+		return null;
+	}
+
+	public static void DeleteSave(){
+		string saveDirectory = Application.persistentDataPath + "/";
+		try {
+			File.Delete(saveDirectory + fileName);
+		}
+		catch
+		{
+			Debug.Log("Could not delete save");
+		}
+
+		try
+		{
+			File.Delete(saveDirectory + backupFileName);
+		}
+		catch
+		{
+			Debug.Log("Could not delete backup save");
+		}
+	}
+
+  public static string GetTimestamp(DateTime value)
+  {
+    return value.ToString("yyyyMMddHHmmssffff");
+  }
+
+  private static List<FileInfo> GetLastUpdatedFileInDirectory(DirectoryInfo directoryInfo)
+  {
+    FileInfo[] files = directoryInfo.GetFiles();
+    List<FileInfo> lastUpdatedFiles = new List<FileInfo>();
+    DateTime lastUpdatedTime = DateTime.MinValue;
+    foreach (FileInfo file in files)
+    {
+      if (file.LastAccessTime > lastUpdatedTime)
+      {
+        lastUpdatedFiles.Add(file);
+        lastUpdatedTime = file.LastAccessTime;
+      }
+    }
+    return lastUpdatedFiles; 
+  }
+}

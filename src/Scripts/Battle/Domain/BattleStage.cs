@@ -1,0 +1,12 @@
+namespace Game.Battle
+{
+    public class BattleStage
+    {
+        private string stageName;
+
+        public BattleStage()
+        {
+
+        }
+    }
+}
