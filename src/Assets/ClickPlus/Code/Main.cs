@@ -1952,7 +1952,7 @@ public class Main : MonoBehaviour
 
             pair.Value.mainBorderImage.color = colorBundle.JobBorderColor;
 
-            if (pair.Value.job.colorData.customColorMode == JobColorMode.NONE)
+            if (pair.Value.job.colorData.customColorMode == JobCustomColorMode.None)
             {
                 // Main Progress Bar Border
                 pair.Value.mainProgress.borderImage.color = colorBundle.JobBorderColor;

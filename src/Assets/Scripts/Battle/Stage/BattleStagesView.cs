@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Game.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 

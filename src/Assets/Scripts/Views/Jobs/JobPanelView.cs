@@ -230,7 +230,7 @@ public class JobPanelView : MonoBehaviour
             float[] userBoost = job.boostData.CurrentBoost();        
 
             this.boostIndicator.Initialize(userBoost[0], userBoost[1]);
-            if (job.boostData.type == BoostTypes.None || !job.boostUnlocked)
+            if (job.boostData.type == JobBoostType.None || !job.boostUnlocked)
             {
                 this.boostIndicator.gameObject.SetActive(false);
             }

@@ -53,7 +53,7 @@ public class JobStatsViewModel {
 			column: 1,
 			disabled: !job.hasWorkers
 		));
-		string boostEffect = job.boostData.rewardType == JobResourceRewardType.PercentBonus
+		string boostEffect = job.boostData.rewardType == JobRewardType.PercentBonus
 			? Math.Round(job.GetBoostEffect() * 100, 2) + "%"
 			: Math.Round(job.GetBoostEffect(), 2) + "x";
 		statsViewModels.Add(new JobStatViewModel(

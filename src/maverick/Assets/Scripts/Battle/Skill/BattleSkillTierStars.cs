@@ -1,3 +1,4 @@
+using Game.Extensions;
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;

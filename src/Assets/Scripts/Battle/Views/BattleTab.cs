@@ -1,0 +1,7 @@
+public enum BattleTab
+{
+    Battle,
+    Loadout,
+    Equipment,
+    Stats
+}

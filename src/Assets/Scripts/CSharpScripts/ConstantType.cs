@@ -1,0 +1,5 @@
+public enum ConstantType {
+    GLOBAL_GAME_SPEED_MODIFIER,
+    SAVE_GAME_INTERVAL,
+    STARTING_PAGE
+}

@@ -1,0 +1,23 @@
+public enum JobRevealModule {
+    None,
+    Boost,
+    Workers,
+    Details,
+    ItemCap,
+    WorkerCap,
+    Production,
+    CapUpgrade,
+    BoostProduction,
+    BoostWidth,
+    WorkerEfficiency,
+    AutomationProduction,
+    ProductionOutput,
+    HybridProduction,
+    SkillSlot,
+    Combat,
+    Loadout,
+    Equipment,
+    Stats,
+    Log,
+    NavMenu
+}

@@ -1,0 +1,6 @@
+public enum BattleResourceChangeRenderState
+{
+    NoRender,
+    PreRender,
+    PostRender
+}

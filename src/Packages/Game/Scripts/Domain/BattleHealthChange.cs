@@ -1,0 +1,6 @@
+public enum BattleHealthChange
+{
+    None,
+    Healed,
+    Damaged
+}

@@ -1,0 +1,6 @@
+public enum BattleHealthEffect
+{
+    Health,
+    Shield,
+    All
+}

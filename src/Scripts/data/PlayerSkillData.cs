@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class PlayerSkillData {
+	public int baseSlots;
+	public SkillData[] startingSkills;
+}

@@ -1,0 +1,5 @@
+public enum SkillBehaviour
+{
+    Instant,
+    OverTime
+}

@@ -1,0 +1,6 @@
+public enum SkillTarget
+{
+    Self,
+    Opponent,
+    Player = Self
+}

@@ -1,0 +1,9 @@
+public enum SkillType
+{
+    Damage,
+    Heal,
+    Interrupt,
+    PenetratingDamage,
+    ShieldDamage,
+    ShieldHeal
+}

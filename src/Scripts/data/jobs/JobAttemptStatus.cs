@@ -1,0 +1,10 @@
+public enum JobAttemptStatus {
+    Available,
+    InsufficientResources,
+    AtCap,
+    AlreadyInProgress,
+    PrestigeDeniedByAffordability,
+    NoResources = InsufficientResources,
+    Prestige = Available,
+    PrestigeFail = PrestigeDeniedByAffordability
+}

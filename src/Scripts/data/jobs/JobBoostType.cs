@@ -1,0 +1,5 @@
+public enum JobBoostType {
+    None,
+    Fixed,
+    Random
+}

@@ -1,0 +1,5 @@
+public enum JobCustomColorMode {
+    None,
+    Simple,
+    Complex
+}

@@ -1,0 +1,9 @@
+public enum JobPanelMode {
+    Manual,
+    Automated,
+    Choice,
+    Simplified,
+    AdJob,
+    Prestige,
+    Ad = AdJob
+}

@@ -1,0 +1,5 @@
+public enum JobRewardType {
+    Time,
+    Volume,
+    PercentBonus = Time
+}

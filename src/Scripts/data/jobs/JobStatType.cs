@@ -1,0 +1,10 @@
+public enum JobStatType {
+    ItemCap,
+    ProductionTime,
+    ProductionVolume,
+    WorkerCap,
+    AutomationRate,
+    WorkerEfficiency,
+    BoostEffect,
+    BoostDifficulty
+}

@@ -1,0 +1,6 @@
+public enum JobTrend {
+    None,
+    Increasing,
+    Decreasing,
+    Flat
+}

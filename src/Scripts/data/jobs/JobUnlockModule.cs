@@ -1,0 +1,4 @@
+public enum JobUnlockModule {
+    Details,
+    Workers
+}

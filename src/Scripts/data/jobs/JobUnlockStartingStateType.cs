@@ -1,0 +1,5 @@
+public enum JobUnlockStartingStateType {
+    Hidden,
+    Revealed,
+    Unlocked
+}

@@ -1,0 +1,7 @@
+public enum GamePage
+{
+    Production,
+    Research,
+    Log,
+    Combat
+}

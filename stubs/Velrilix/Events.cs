@@ -1,0 +1,40 @@
+// Stand-in for the Velrilix Analog event types (Velrilix.Library.Analog.Events): ad and generic player events.
+using Velrilix.Library.Analog.Events.Base;
+
+namespace Velrilix.Library.Analog.Events
+{
+    public class GenericEvent : BaseEvent
+    {
+        public GenericEvent(string type, string name) : base(type, name)
+        {
+        }
+    }
+
+    public class AdRequest : BaseEvent
+    {
+        public AdRequest(string adType, string network, string placement) : base("ad", "ad_request")
+        {
+            this.AddEventData("ad_type", adType);
+            this.AddEventData("network", network);
+            this.AddEventData("placement", placement);
+        }
+    }
+
+    public class AdResponse : BaseEvent
+    {
+        public enum Status
+        {
+            Failed,
+            Skipped,
+            Finished
+        }
+
+        public AdResponse(string adType, string network, Status status, string placement) : base("ad", "ad_response")
+        {
+            this.AddEventData("ad_type", adType);
+            this.AddEventData("network", network);
+            this.AddEventData("status", status.ToString());
+            this.AddEventData("placement", placement);
+        }
+    }
+}
