@@ -3,7 +3,6 @@
 //   dotnet run --project example -- [--fast]
 using System;
 using System.Collections.Concurrent;
-using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -13,6 +12,7 @@ using Opencoding.CommandHandlerSystem;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Stopwatch = System.Diagnostics.Stopwatch;
 
 Device.fast = args.Contains("--fast");
 var lines = new BlockingCollection<string>();
@@ -54,7 +54,7 @@ public static class Device
 
     public static void Wait(float seconds)
     {
-        for (int i = 0; i < Mathf.RoundToInt(seconds / FRAME_TIME); i++) Frame();
+        for (int i = (int)Math.Round(seconds / FRAME_TIME); i > 0; i--) Frame();
     }
 
     // One typed line; false once the app is closed.

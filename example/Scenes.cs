@@ -1,5 +1,6 @@
 // The game's two scenes as the engine loads them: Title, then Loading with Main. Only what the code indexes
 // or must share is built here; every other serialized reference is a blank placeholder.
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -21,6 +22,12 @@ public static class Scenes
     {
         Main main = new GameObject("Main").AddComponent<Main>();
 
+        // Prefabs are assets, not live scene objects: they wait under an inactive holder.
+        GameObject prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        main.jobPanelViewPrefab = JobPanel("JobPanel", prefabs);
+        main.jobPanelPrestigeViewPrefab = JobPanel("JobPanelPrestige", prefabs);
+
         // The pages that the nav menu switches are the ones that Main lays out.
         NavMenuView navMenu = Child("navMenu", main.gameObject).AddComponent<NavMenuView>();
         main.navMenu = navMenu;
@@ -31,10 +38,21 @@ public static class Scenes
         navMenu.logPage = main.logView.gameObject;
         navMenu.combatPage = Child("combatPage", main.gameObject);
 
-        // The research page shows the settings button that Main initializes.
-        main.researchController = main.researchPage.AddComponent<ResearchController>();
-        main.settingsButton = Child("settingsButton", main.researchPage).AddComponent<SettingsButtonView>();
-        main.researchController.settingsButtonView = main.settingsButton;
+        // The combat page holds what each battle tab shows; the battle's end overlay plays a while before it hands back.
+        main.combatViewController = Child("combatViewController", navMenu.combatPage).AddComponent<CombatViewController>();
+        main.loadoutViewController = Child("loadoutViewController", navMenu.combatPage).AddComponent<BattleLoadoutViewController>();
+        main.equipmentViewController = Child("equipmentViewController", navMenu.combatPage).AddComponent<BattleEquipmentViewController>();
+        main.statsViewController = Child("statsViewController", navMenu.combatPage).AddComponent<BattleStatsViewController>();
+        BattleTabsView battleTabs = main.battleTabsView = Child("battleTabsView", main.gameObject).AddComponent<BattleTabsView>();
+        battleTabs.battleTabContent = main.combatViewController.gameObject;
+        battleTabs.loadoutTabContent = main.loadoutViewController.gameObject;
+        battleTabs.equipmentTabContent = main.equipmentViewController.gameObject;
+        battleTabs.statsTabContent = main.statsViewController.gameObject;
+        main.battleEndOverlayView = Child("battleEndOverlayView", main.gameObject).AddComponent<BattleEndOverlayView>();
+        main.battleEndOverlayView.animationDuration = 1f;
+
+        // The one overlay that popups are shown on (found by type, so it comes first).
+        PopupPortal popupPortal = Child("popupPortal", main.gameObject).AddComponent<PopupPortal>();
 
         // Each nav button: its Image, a Text child and a second Image (images[1]).
         navMenu.productionButton = NavButton("productionButton", navMenu.gameObject);
@@ -42,11 +60,22 @@ public static class Scenes
         navMenu.logButton = NavButton("logButton", navMenu.gameObject);
         navMenu.combatButton = NavButton("combatButton", navMenu.gameObject);
 
-        // Prefabs are assets, not live scene objects: they wait under an inactive holder.
-        GameObject prefabs = new GameObject("Prefabs");
-        prefabs.SetActive(false);
-        main.jobPanelViewPrefab = JobPanel("JobPanel", prefabs);
-        main.jobPanelPrestigeViewPrefab = JobPanel("JobPanelPrestige", prefabs);
+        // The research page shows the settings button that Main initializes; the settings popup is hidden until
+        // that button shows it. Labelled buttons set their first text graphic; a research item shows and hides
+        // its history button's parent, not itself.
+        ResearchController research = main.researchController = main.researchPage.AddComponent<ResearchController>();
+        research.toggleButtonView = LabelledButton<CompletedResearchToggleButtonView>("toggleButtonView", research.gameObject);
+        ResearchItemView researchItem = Child("researchItemPrefab", prefabs).AddComponent<ResearchItemView>();
+        researchItem.historyButton = Child("historyButton", Child("history", researchItem.gameObject)).AddComponent<Image>();
+        research.researchItemPrefab = researchItem.gameObject;
+        research.historyPopup = Child("historyPopup", research.gameObject).AddComponent<HistoryPopupView>();
+        research.historyPopup.popupPortal = popupPortal;
+        main.settingsButton = research.settingsButtonView = Child("settingsButton", research.gameObject).AddComponent<SettingsButtonView>();
+        SettingsPopupView settingsPopup = main.settingsButton.settingsPopup = Child("settingsPopup", main.settingsButton.gameObject).AddComponent<SettingsPopupView>();
+        settingsPopup.gameObject.SetActive(false);
+        SettingsToggleSectionView toggleSection = Child("toggleSectionPrefab", prefabs).AddComponent<SettingsToggleSectionView>();
+        toggleSection.buttonView = LabelledButton<AbstractButtonView>("buttonView", toggleSection.gameObject);
+        settingsPopup.toggleSectionPrefab = toggleSection.gameObject;
     }
 
     private static GameObject Child(string name, GameObject parent)
@@ -65,10 +94,20 @@ public static class Scenes
         return button;
     }
 
-    // The worker buttons' third Image (images[2]) is the one JobPanelView tints.
+    private static T LabelledButton<T>(string name, GameObject parent) where T : AbstractButtonView
+    {
+        T button = Child(name, parent).AddComponent<T>();
+        button.textGraphics = new List<Text> { Child("text", button.gameObject).AddComponent<Text>() };
+        return button;
+    }
+
+    // The details that a job panel shows and animates are one object; the worker buttons' third Image
+    // (images[2]) is the one JobPanelView tints.
     private static GameObject JobPanel(string name, GameObject parent)
     {
         JobPanelView view = Child(name, parent).AddComponent<JobPanelView>();
+        view.detailsView = Child("details", view.gameObject).AddComponent<DetailsView>();
+        view.details = view.detailsView.gameObject;
         view.addWorkerButton = WorkerButton("addWorkerButton", view.gameObject);
         view.removeWorkerButton = WorkerButton("removeWorkerButton", view.gameObject);
         return view.gameObject;

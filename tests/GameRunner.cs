@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -66,16 +67,24 @@ public sealed class GameRunner : IDisposable
         if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
     }
 
-    // A new process: no objects, Time at zero, and the game's static fields as they start.
+    // A new process: no objects, Time at zero, and the game's static fields as they were first seen.
     private static void FreshProcess()
     {
         Host.Reset();
+        foreach ((FieldInfo field, object value) in startValues) field.SetValue(null, value);
+    }
+
+    private static readonly List<(FieldInfo, object)> startValues = StartValues();
+
+    private static List<(FieldInfo, object)> StartValues()
+    {
+        var values = new List<(FieldInfo, object)>();
         foreach (Type type in typeof(Main).Assembly.GetTypes())
         {
             if (type.IsGenericTypeDefinition) continue;
             foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
-            type.TypeInitializer?.Invoke(null, null);
+                if (!field.IsLiteral && !field.IsInitOnly) values.Add((field, field.GetValue(null)));
         }
+        return values;
     }
 }

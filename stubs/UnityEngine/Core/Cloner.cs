@@ -25,9 +25,10 @@ namespace UnityEngine
             return (Object)map[original];
         }
 
+        // The copy stays inactive while it is built, so nothing in it wakes up before its fields are copied.
         private static GameObject CopyTree(GameObject source, Dictionary<object, object> map)
         {
-            var copy = new GameObject(source.name) { active = source.active };
+            var copy = new GameObject(source.name) { active = false };
             map[source] = copy;
             var from = (RectTransform)source.transform;
             var to = (RectTransform)copy.transform;
@@ -45,6 +46,7 @@ namespace UnityEngine
             }
             foreach (Transform child in source.transform)
                 CopyTree(child.gameObject, map).transform.SetParent(copy.transform, false);
+            copy.active = source.active;
             return copy;
         }
 

@@ -26,6 +26,7 @@ namespace UnityEngine
                 else if (Serialization.IsSerializableClass(type) && depth < 8)
                 {
                     object instance = Serialization.Create(type);
+                    if (instance == null) continue;
                     field.SetValue(target, instance);
                     Fill(instance, host, chain, depth + 1);
                 }

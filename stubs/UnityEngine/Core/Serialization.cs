@@ -59,7 +59,7 @@ namespace UnityEngine
             if (IsSerializableClass(type) && depth < 8)
             {
                 object value = Create(type);
-                FillDefaults(value, depth + 1);
+                if (value != null) FillDefaults(value, depth + 1);
                 return value;
             }
             return null;
@@ -75,12 +75,20 @@ namespace UnityEngine
                 }
         }
 
-        // An instance made by its parameterless constructor, else by its shortest one with default arguments.
+        // An instance made by its parameterless constructor, else by its shortest one with default arguments;
+        // null if that one fails on them (the value stays unassigned).
         internal static object Create(Type type)
         {
             ConstructorInfo ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)
                 ?? type.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).OrderBy(c => c.GetParameters().Length).First();
-            return ctor.Invoke(ctor.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
+            try
+            {
+                return ctor.Invoke(ctor.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
+            }
+            catch (TargetInvocationException) when (ctor.GetParameters().Length > 0)
+            {
+                return null;
+            }
         }
     }
 }

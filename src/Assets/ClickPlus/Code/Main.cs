@@ -1190,7 +1190,7 @@ public class Main : MonoBehaviour
     {
         int purchasesMade = player.GetSkillStoreHistory(storeName).Purchases;
         var storeData = ReferenceDataManager.GetSkillStoreData(storeName);
-        var nextPurchase = storeData.storeEntries[purchasesMade];
+        var nextPurchase = storeData.GetEntry(purchasesMade);
         var grantedSkill = player.GrantSkill(nextPurchase.skill);
         if (grantedSkill != null)
         {

@@ -87,7 +87,6 @@ namespace Game.Battle
 
         private void OnBattleComplete(BattleResult battleResult, BattlePlayerAmmoPool playerAmmoPool)
         {
-            queuedOpponent = null;
             if (onBattleComplete != null)
             {
                 onBattleComplete.Invoke(battleResult, playerAmmoPool);

@@ -1,0 +1,238 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using com.adjust.sdk;
+using UnityEngine;
+using UnityEngine.Analytics;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Velrilix.Library.Analog.Events;
+using Xunit;
+
+public class PrestigeSettingsTests
+{
+    private const string ORE = "Main/productionPage/Ore";
+    private const string PRESTIGE = "Main/productionPage/Prestige";
+    private const string AD_BUTTON = "Main/productionPage/Speed Boost/jobAdView/signalButton";
+    private const string SETTINGS = "Main/researchPage/settingsButton";
+    private const string TOGGLES = SETTINGS + "/popupPortal/settingsPopup/togglesContainer/";
+
+    [Fact]
+    public void PrestigeExplainsTheRequirementThenAsksTwiceAndRestartsFaster()
+    {
+        using var game = new GameRunner();
+        Main main = game.Start();
+        game.Type("JobUnlock Prestige");
+        game.Tap("Main/tabsView/Tab2", "ProductionTabView.SwitchToTab");
+        game.Wait(0.2f);
+        JobPanelView panel = main.jobPanelDict[ResourceType.Prestige];
+        PrestigeViewController prestige = panel.prestigeViewController;
+        Assert.Equal("None", prestige.mainCurrentBonus.text);
+        Assert.Equal("1.05x", prestige.mainNextBonus.text);
+
+        game.Tap(PRESTIGE + "/jobButton", "JobButtonView.OnClick");
+        Assert.Equal("YOU MUST EARN A GEAR TO PRESTIGE!", panel.detailsArrowView.errorText.text);
+        Assert.Equal(0, prestige.prestigeTaps);
+
+        game.Type("ItemAdd Item3 1");
+        game.Type("ItemAdd Item7 4");
+        game.Wait(0.2f);
+        Assert.Equal(panel.jobButton.enabledBgColor, panel.jobButton.BG.color);
+        Assert.Equal("1.09x", prestige.mainNextBonus.text);
+        string[] asked = { "ARE YOU SURE?", "ABSOLUTELY SURE?" };
+        foreach (string question in asked)
+        {
+            game.Tap(PRESTIGE + "/jobButton", "JobButtonView.OnClick");
+            Assert.Equal(question, prestige.buttonText.text);
+            Assert.Equal(0, PlayerPrefs.GetInt(Main.PRESTIGE_TOTAL_PREF_KEY));
+            game.Wait(2.1f);
+        }
+        game.Tap(PRESTIGE + "/jobButton", "JobButtonView.OnClick");
+        Assert.Equal(1, PlayerPrefs.GetInt(Main.PRESTIGE_TOTAL_PREF_KEY));
+        Assert.Equal(4, PlayerPrefs.GetInt(Main.PRESTIGE_BONUS_RESOURCE_COUNT_PREF_KEY));
+
+        game.WaitForStartup();
+        main = game.Restart();
+        Assert.Equal(0f, main.resourceCollection[ResourceType.Item3]);
+        Assert.Equal(1.09f, main.GetPrestigeEffect(), 4);
+        Assert.True(main.jobPanelDict[ResourceType.Prestige].job.unlocked);
+        Assert.True(main.jobPanelDict[ResourceType.Ad].job.unlocked);
+        Assert.Equal("1.09x", main.jobPanelDict[ResourceType.Prestige].prestigeViewController.mainCurrentBonus.text);
+        Assert.Equal("1.09x", main.jobPanelDict[ResourceType.Prestige].simplifiedView.resourceQuantity.text);
+        game.Tap(ORE, "JobPanelView.ManualJobStart");
+        game.Wait(0.5f);
+        Assert.Equal(0.5f * 1.09f, main.jobPanelDict[ResourceType.Item1].job.GetProgress(), 0.001f);
+    }
+
+    [Fact]
+    public void WatchingTheAdBoostsJobsUntilItsTimerRunsOutThenItRecharges()
+    {
+        using var game = new GameRunner();
+        Main main = game.Start();
+        game.Type("JobUnlock Ad");
+        game.Tap("Main/tabsView/Tab8", "ProductionTabView.SwitchToTab");
+        game.Wait(0.2f);
+        JobAdView adView = main.jobPanelDict[ResourceType.Ad].jobAdView;
+        Assert.Equal("None", adView.accelerationText.text);
+        Assert.Equal("600/600", adView.progressBarView.quantity.text);
+
+        game.Tap(AD_BUTTON, "JobAdSignalButton.OnClick");
+        game.Wait(1f);
+        Assert.Equal("1.5X", adView.accelerationText.text);
+        Assert.Equal("9m 59s", adView.timeRemainingText.text);
+        Assert.Equal("0.97/600", adView.progressBarView.quantity.text);
+        float timer = Main.speedBoostTimer;
+        game.Tap(AD_BUTTON, "JobAdSignalButton.OnClick");
+        Assert.Equal(timer, Main.speedBoostTimer);
+
+        game.Tap("Main/tabsView/Tab1", "ProductionTabView.SwitchToTab");
+        game.Tap(ORE, "JobPanelView.ManualJobStart");
+        game.Wait(0.5f);
+        Assert.Equal(0.75f, main.jobPanelDict[ResourceType.Item1].job.GetProgress(), 2);
+
+        game.Type("SetGlobalSpeed 200");
+        game.Wait(3.1f);
+        Assert.False(Main.SpeedBoostEnabled);
+        Assert.True(Main.IsSpeedBoostReady());
+        Assert.Equal(1f, main.GetTotalSpeedBoostMultiplier());
+    }
+
+    [Fact]
+    public void SettingsMuteAndDarkenAreRememberedCreditsListAndFullResetStartsAfresh()
+    {
+        using var game = new GameRunner();
+        Main main = game.Start();
+        OpenSettings(game);
+        SettingsPopupView popup = main.settingsButton.settingsPopup;
+        Assert.True(popup.gameObject.activeInHierarchy);
+
+        game.Tap(TOGGLES + "AudioToggleSection/buttonView", "AbstractButtonView.OnClick");
+        game.Tap(TOGGLES + "DarkModeToggleSection/buttonView", "AbstractButtonView.OnClick");
+        game.Wait(0.1f);
+        Assert.Equal(0f, AudioListener.volume);
+        Assert.Equal("TURN ON", Label("AudioToggleSection"));
+        Assert.Equal("TURN OFF", Label("DarkModeToggleSection"));
+        AssertColours(main, new DarkModeUIColor());
+
+        game.Tap(TOGGLES + "CreditsToggleSection/buttonView", "AbstractButtonView.OnClick");
+        Assert.Equal("CREDITS", popup.headerText.text);
+        Assert.Equal(new[] { "Game Direction", "Development", "Game Design", "Writing", "Additional Thanks", "Inspiration" },
+            popup.creditsView.sectionsContainer.Cast<Transform>().Select(t => t.name));
+        game.Tap(SETTINGS + "/popupPortal/settingsPopup", "SettingsPopupView.OnGoBack");
+        Assert.Equal("SETTINGS", popup.headerText.text);
+
+        main = game.Restart();
+        Assert.True(main.isDarkMode, "dark");
+        Assert.True(Main.audioMuted, "muted " + File.ReadAllText(Path.Combine(game.dataPath, "PlayerPrefs.json")));
+        AssertColours(main, new DarkModeUIColor());
+        OpenSettings(game);
+        Assert.Equal("TURN OFF", Label("DarkModeToggleSection"));
+        Assert.Equal("TURN ON", Label("AudioToggleSection"));
+        game.Type("ToggleDarkMode");
+        AssertColours(main, new DefaultUIColor());
+
+        game.Type("ItemAdd Item3 1");
+        game.Type("AttemptPrestige");
+        main = game.WaitForStartup();
+        game.Type("ItemAdd Item1 5");
+        main.SaveState();
+        Assert.Equal(1.05f, main.GetPrestigeEffect(), 4);
+        OpenSettings(game);
+        foreach (string label in new[] { "YOU SURE?", "SUPER SURE?" })
+        {
+            game.Tap(TOGGLES + "ResetProgressToggleSection/buttonView", "AbstractButtonView.OnClick");
+            Assert.Equal(label, Label("ResetProgressToggleSection"));
+            game.Wait(0.3f);
+        }
+        game.Tap(TOGGLES + "ResetProgressToggleSection/buttonView", "AbstractButtonView.OnClick");
+        main = game.WaitForStartup();
+        Assert.Equal(0f, main.resourceCollection[ResourceType.Item1]);
+        Assert.Equal(1f, main.GetPrestigeEffect());
+        Assert.Equal(0, PlayerPrefs.GetInt(Main.PRESTIGE_TOTAL_PREF_KEY));
+        Assert.False(main.jobPanelDict[ResourceType.Prestige].job.unlocked);
+    }
+
+    [Fact]
+    public void AfterStartupEachPlayerActionReachesTheAnalyticsServices()
+    {
+        Analytics.RecordedEvents.Clear();
+        Adjust.TrackedEvents.Clear();
+        using var game = new GameRunner();
+        Main main = game.Start();
+        Main.analog.Enabled = true;
+
+        game.Type("JobModuleReveal Item1");
+        game.Type("JobModuleUnlock Item1");
+        game.Type("ItemAdd Item1 20");
+        game.Wait(0.1f);
+        game.Tap(ORE + "/upgradeOptions/upgradeRowsContainer/Item Capacity", "JobUpgradeRow.OnClick");
+        game.Type("JobUnlock Ad");
+        game.Tap("Main/tabsView/Tab8", "ProductionTabView.SwitchToTab");
+        game.Wait(0.1f);
+        game.Tap(AD_BUTTON, "JobAdSignalButton.OnClick");
+        Assert.Contains(main.analogController.Queued, e => e is AdRequest);
+        Assert.Contains(main.analogController.Queued, e => e is AdResponse);
+
+        game.Type("UIUnlock NavMenu");
+        game.Tap("Main/navMenu", "NavMenuView.OnClick", "1");
+        game.Type("ItemAdd RP 100");
+        game.Wait(0.5f);
+        foreach (string topic in new[] { "Basics", "Basics", "Basics", "Upgrades", "Upgrades", "Upgrades", "Combat" })
+        {
+            game.Tap("Main/researchPage/scrollContentContainer/" + topic, "ResearchItemView.AttemptResearch");
+            game.Wait(0.5f);
+        }
+        Assert.Single(Adjust.TrackedEvents);
+
+        game.Type("UIUnlock BattleTabs");
+        game.Tap("Main/navMenu", "NavMenuView.OnClick", "3");
+        game.Type("ItemAdd Item4 5");
+        game.Type("ItemAdd Item6 5");
+        game.Wait(0.5f);
+        game.Tap("Main/combatPage/combatViewController/battleStagesView/stagesContainer/Meadow/StartButton", "BattleStageStartButton.OnClick");
+        game.Wait(2f);
+        game.Type("WinCombat");
+        game.Wait(3f);
+        game.Tap("Main/battleTabsView/Equipment", "BattleTabView.SwitchToTab");
+        game.Wait(0.5f);
+        game.Tap("Main/combatPage/equipmentViewController/storeView/itemsContainer/Armory/StoreItemButton", "BattleEquipmentStoreItemButton.OnClick");
+        Assert.Equal(new[] { "combat", "job_upgrade_purchase", "research_purchase", "skill_store_purchase" },
+            Analytics.RecordedEvents.Select(e => e.name).Distinct().OrderBy(n => n));
+        Assert.All(Analytics.RecordedEvents, e => Assert.Equal(Main.userId, e.userId));
+        Assert.Contains(main.analogController.Queued, e => e is GenericEvent);
+
+        int recorded = Analytics.RecordedEvents.Count;
+        main = game.Restart();
+        Assert.Equal(recorded, Analytics.RecordedEvents.Count);
+        Assert.Single(Adjust.TrackedEvents);
+
+        game.Type("AttemptPrestige");
+        Assert.Equal(new[] { "prestige", "reset_progress" }, Analytics.RecordedEvents.Skip(recorded).Select(e => e.name));
+        Assert.Equal(1, Analytics.RecordedEvents[recorded].data["prestige_level"]);
+    }
+
+    private static void OpenSettings(GameRunner game)
+    {
+        game.Type("UIUnlock NavMenu");
+        game.Tap("Main/navMenu", "NavMenuView.OnClick", "1");
+        game.Wait(0.5f);
+        game.Tap(SETTINGS, "SettingsButtonView.OnClick");
+    }
+
+    private static string Label(string section) =>
+        Host.Find(TOGGLES + section).GetComponent<SettingsToggleSectionView>().buttonView.textGraphics[0].text;
+
+    private static void AssertColours(Main main, UIColor colours)
+    {
+        Assert.Equal(colours.MainBGColor, main.mainBackground.color);
+        Assert.Equal(colours.MainBGColor, main.researchController.backgroundImage.color);
+        Assert.Equal(colours.MainBGColor, main.settingsButton.settingsPopup.bgImage.color);
+        Assert.Equal(colours.LogTextColor, main.logView.logMessageColor);
+        Assert.All(main.jobPanelDict.Values, panel => Assert.Equal(colours.JobBGColor, panel.mainBackgroundImage.color));
+        Assert.Equal(colours.NotificationBGColor, main.notificationPanelView.bgImage.color);
+    }
+}
