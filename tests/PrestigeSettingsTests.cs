@@ -8,8 +8,6 @@ using System.Text;
 using com.adjust.sdk;
 using UnityEngine;
 using UnityEngine.Analytics;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Velrilix.Library.Analog.Events;
 using Xunit;
 
@@ -102,6 +100,41 @@ public class PrestigeSettingsTests
     }
 
     [Fact]
+    public void PrestigeAndBoostAddUpAndTheBoostTimersRunAlsoWhileTheAppIsPaused()
+    {
+        using var game = new GameRunner();
+        Main main = game.Start();
+        Main.totalLifetimePrestiges = 2;
+        Main.lifetimePrestigeBonus = 3;
+        game.Type("ItemAdd Item7 5");
+        Assert.Equal(1.13f, main.GetPrestigeEffect(), 0.0001f);
+        Assert.Equal(1.13f, main.GetTotalSpeedBoostMultiplier(), 0.0001f);
+        Assert.Equal(0.05f, main.GetNextPrestigeBonus(), 0.0001f);
+        Assert.Equal(1.23f, main.GetNextTotalPrestigeEffect(), 0.0001f);
+
+        Assert.True(main.TriggerTimeAcceleration());
+        Assert.Equal(1.63f, main.GetTotalSpeedBoostMultiplier(), 0.0001f);
+        Assert.False(main.TriggerTimeAcceleration());
+        game.Type("SetGlobalSpeed 2");
+        game.Wait(1f);
+        Assert.Equal(Main.SPEED_BOOST_DURATION - 2f, Main.speedBoostTimer, 0.01f);
+
+        Host.Pause(true);
+        main.pausedDateTime = main.pausedDateTime.AddSeconds(-100);
+        Host.Pause(false);
+        Assert.Equal(Main.SPEED_BOOST_DURATION - 102f, Main.speedBoostTimer, 0.5f);
+        Assert.Equal(Main.SPEED_BOOST_RECHARGE - 102f, Main.speedBoostRechargeTimer, 0.5f);
+
+        Main.speedBoostTimer = 0f;
+        Assert.False(main.TriggerTimeAcceleration());
+        Host.Pause(true);
+        main.pausedDateTime = main.pausedDateTime.AddSeconds(-Main.SPEED_BOOST_RECHARGE);
+        Host.Pause(false);
+        Assert.True(Main.IsSpeedBoostReady());
+        Assert.True(main.TriggerTimeAcceleration());
+    }
+
+    [Fact]
     public void SettingsMuteAndDarkenAreRememberedCreditsListAndFullResetStartsAfresh()
     {
         using var game = new GameRunner();
@@ -126,8 +159,8 @@ public class PrestigeSettingsTests
         Assert.Equal("SETTINGS", popup.headerText.text);
 
         main = game.Restart();
-        Assert.True(main.isDarkMode, "dark");
-        Assert.True(Main.audioMuted, "muted " + File.ReadAllText(Path.Combine(game.dataPath, "PlayerPrefs.json")));
+        Assert.True(main.isDarkMode);
+        Assert.True(Main.audioMuted);
         AssertColours(main, new DarkModeUIColor());
         OpenSettings(game);
         Assert.Equal("TURN OFF", Label("DarkModeToggleSection"));
@@ -157,6 +190,88 @@ public class PrestigeSettingsTests
     }
 
     [Fact]
+    public void EveryConsoleCommandOfMainRunsFromATypedLine()
+    {
+        using var game = new GameRunner();
+        Main main = game.Start();
+        ResourceCollection resources = main.resourceCollection;
+        TextWriter stdout = Console.Out, stderr = Console.Error;
+        var output = new StringWriter();
+        var errors = new StringWriter();
+        Console.SetOut(output);
+        Console.SetError(errors);
+        try
+        {
+            string Type(string line, string error = "")
+            {
+                output.GetStringBuilder().Clear();
+                errors.GetStringBuilder().Clear();
+                game.Type(line);
+                if (error == null) Assert.DoesNotMatch("Unknown command|Bad argument|Wrong number", errors.ToString());
+                else Assert.StartsWith(error, errors.ToString());
+                return output.ToString().Trim();
+            }
+
+            string help = Type("help");
+            foreach (var method in typeof(Main).GetMethods().Where(m => m.IsDefined(typeof(Opencoding.CommandHandlerSystem.CommandHandlerAttribute), false)))
+                Assert.Contains(help.Split('\n'), line => line.StartsWith(method.Name + " "));
+            Assert.Contains("TestSound <string name> [float pitchVar = 0] [float volume = 1] - Test Sound", help);
+
+            Type("Notify \"hello there\"");
+            game.Wait(0.5f);
+            Assert.Equal("hello there", main.notificationPanelView.notificationText.text);
+            Assert.Equal("Granted 2.5 of Item1", Type("ItemAdd item1 2.5"));
+            Type("ItemAdd Item1 abc", "Error: Bad argument 'abc' for parameter quantity of ItemAdd");
+            Type("ItemAdd Item9 1", "Error: Bad argument 'Item9' for parameter item of ItemAdd");
+            Type("ItemAdd Item1", "Error: Wrong number of arguments for ItemAdd");
+            Type("ItemAdd Item1 1 2", "Error: Wrong number of arguments for ItemAdd");
+            Type("AddItem RP 100", "Error: Unknown command 'AddItem'");
+            Assert.Equal(2.5f, resources[ResourceType.Item1]);
+            float cap = resources.GetResourceCap(ResourceType.Item1);
+            Type("ItemIncreaseCap Item1 50");
+            Assert.Equal(cap + 50, resources.GetResourceCap(ResourceType.Item1));
+            Type("SetGlobalSpeed 2.5");
+            Assert.Equal(2.5f, main.runtimeSpeedModifier);
+            Type("SetGlobalSpeed 1");
+            Assert.Matches(@"^00:00:\d\d$", Type("PlayerTotalTime"));
+            Assert.Matches(@"^00:00:\d\d$", Type("PlayerActiveTime"));
+            Assert.Equal(Main.userId, Type("DisplayUserId"));
+            Assert.Equal("1.0.0", Type("DisplayGameVersion"));
+            Assert.Equal("Item1", Type("JobFindReference Ore"));
+            Type("TestSound ClickSound 0 0.5");
+            Assert.Contains(Host.FindAll<AudioSource>(), a => a.name == "ClickSound" && a.volume == 0.5f && a.pitch == 1f);
+            Type("TestSound ClickSound");
+            Type("JobUnlock Worker");
+            Assert.True(main.jobPanelDict[ResourceType.Worker].job.unlocked);
+            Type("UIUnlock NavMenu");
+            Assert.True(main.navMenu.gameObject.activeSelf);
+            Assert.Equal("True", Type("ToggleDarkMode"));
+            Assert.True(main.isDarkMode);
+            Main.totalLifetimePrestiges = 2;
+            Assert.Equal("1.1", Type("ShowPrestigeEffect"));
+            Type("ClearPrestigeEffect");
+            Assert.Equal("1", Type("ShowPrestigeEffect"));
+            Assert.Equal("Showing SCP ad. Is Ready?" + Environment.NewLine + "Ad is not ready.", Type("ShowSCPAd"));
+            foreach (string line in new[] { "UIUnlock BattleTabs", "BattleStageUnlock Caves", "SkillStoreUnlock Armory", "JobModuleReveal Item1",
+                "JobModuleUnlock Item1", "JobUpgradeSetLevel Item1 1 2", "SkillAdd Strike", "ToggleBattlePause", "SkipCombat", "WinCombat", "ResetCombat" })
+                Type(line, null);
+            Type("AttemptPrestige");
+            Assert.Same(main, game.Main);
+            Type("SaveState");
+            Assert.True(File.Exists(Path.Combine(game.dataPath, "GameSave.bin")));
+            Type("ResetGame", null);
+        }
+        finally
+        {
+            Console.SetOut(stdout);
+            Console.SetError(stderr);
+        }
+        main = game.WaitForStartup();
+        Assert.Equal(0f, main.resourceCollection[ResourceType.Item1]);
+        Assert.False(main.jobPanelDict[ResourceType.Worker].job.unlocked);
+    }
+
+    [Fact]
     public void AfterStartupEachPlayerActionReachesTheAnalyticsServices()
     {
         Analytics.RecordedEvents.Clear();
@@ -179,10 +294,10 @@ public class PrestigeSettingsTests
 
         game.Type("UIUnlock NavMenu");
         game.Tap("Main/navMenu", "NavMenuView.OnClick", "1");
-        game.Type("ItemAdd RP 100");
         game.Wait(0.5f);
         foreach (string topic in new[] { "Basics", "Basics", "Basics", "Upgrades", "Upgrades", "Upgrades", "Combat" })
         {
+            game.Type("ItemAdd RP 10");
             game.Tap("Main/researchPage/scrollContentContainer/" + topic, "ResearchItemView.AttemptResearch");
             game.Wait(0.5f);
         }
@@ -210,9 +325,54 @@ public class PrestigeSettingsTests
         Assert.Equal(recorded, Analytics.RecordedEvents.Count);
         Assert.Single(Adjust.TrackedEvents);
 
+        game.Type("ItemAdd Item3 1");
         game.Type("AttemptPrestige");
         Assert.Equal(new[] { "prestige", "reset_progress" }, Analytics.RecordedEvents.Skip(recorded).Select(e => e.name));
         Assert.Equal(1, Analytics.RecordedEvents[recorded].data["prestige_level"]);
+    }
+
+    [Fact]
+    public void ExternalSoundSendsNoteOnThenNoteOffToTheOscClient()
+    {
+        using var listener = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+        listener.Client.ReceiveTimeout = 5000;
+        Environment.SetEnvironmentVariable("OSC_PORT", ((IPEndPoint)listener.Client.LocalEndPoint).Port.ToString());
+        try
+        {
+            using var game = new GameRunner();
+            game.Start();
+            Main.TriggerExternalSound(3);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("OSC_PORT", null);
+        }
+
+        IPEndPoint from = null;
+        Assert.Equal(new object[] { "note/", 60, 127, 0, 0, 1, 0, 0, 0, 0 }, Osc(listener.Receive(ref from)));
+        Assert.Equal(new object[] { "note/", 60, 127, 0, 0, 0, 0, 0, 0, 0 }, Osc(listener.Receive(ref from)));
+    }
+
+    // An OSC message of int arguments: its address, then the arguments.
+    private static object[] Osc(byte[] packet)
+    {
+        int at = 0;
+        string Padded()
+        {
+            int end = Array.IndexOf(packet, (byte)0, at);
+            string text = Encoding.ASCII.GetString(packet, at, end - at);
+            at = (end / 4 + 1) * 4;
+            return text;
+        }
+        var values = new List<object> { Padded() };
+        foreach (char tag in Padded().Substring(1))
+        {
+            Assert.Equal('i', tag);
+            values.Add(packet[at] << 24 | packet[at + 1] << 16 | packet[at + 2] << 8 | packet[at + 3]);
+            at += 4;
+        }
+        Assert.Equal(packet.Length, at);
+        return values.ToArray();
     }
 
     private static void OpenSettings(GameRunner game)

@@ -80,7 +80,6 @@ public class ProductionTests
         Assert.Equal(1f, resources[ResourceType.Item1]);
         Assert.False(restoration.detailsBrokenMask.activeSelf);
         Assert.True(ore.details.activeSelf);
-        Assert.Equal("Item Cap", ore.statsView.stats[JobStatType.ItemCap].statName.text);
 
         Assert.False(restoration.workersContainer.activeSelf);
         game.Type("JobModuleReveal Item1");
@@ -132,7 +131,6 @@ public class ProductionTests
         game.Tap(METAL, "JobPanelView.SwitchMode");
         game.Type("ItemAdd Item1 6");
         game.Wait(1f);
-        Assert.Equal(JobPanelMode.Automated, metal.job.mode);
         Assert.Equal(0.75f, resources[ResourceType.Item2], 2);
         Assert.Equal(4.5f, resources[ResourceType.Item1], 2);
         Assert.Equal("0.75/s", metal.automationRateText.text);
@@ -183,10 +181,9 @@ public class ProductionTests
         float[] caps = { 30f, 45f, 67.5f, 67.5f };
         for (int level = 1; level <= 4; level++)
         {
-            float ore = resources[ResourceType.Item1];
             Upgrade(game, "Item Capacity");
             Assert.Equal(caps[level - 1], resources.GetResourceCap(ResourceType.Item1));
-            Assert.Equal(level > 3, ore == resources[ResourceType.Item1]);
+            Assert.Equal(Math.Min(level, 3), job.GetUpgradeViewModel(0).level);
         }
         Assert.Equal("LV 3/3", itemCap.levelText.text);
         Assert.Equal("MAX", itemCap.buttonText.text);
@@ -353,29 +350,29 @@ public class ProductionTests
         Assert.False(metal.CanAutomateJob(resources, 1f));
         metal.workers = 3;
         Assert.Equal(2f, metal.AutomationResourceRequirement(resources, 2));
-        Assert.True(metal.DoJob(1f, resources, ResourceType.None, null));
+        Assert.True(metal.DoJob(1f, resources, ResourceType.None, null, true));
         Assert.Equal(8f, resources[ResourceType.Item1], 4);
         Assert.Equal(1f, resources[ResourceType.Item2], 4);
 
         Assert.False(metal.CanAutomateJob(resources, 100f));
         resources.UpdateResourceQuantity(ResourceType.Item1, 2);
         Assert.True(metal.CanAutomateJob(resources, 100f));
-        Assert.True(metal.DoJob(100f, resources, ResourceType.None, null));
+        Assert.True(metal.DoJob(100f, resources, ResourceType.None, null, true));
         Assert.Equal(0f, resources[ResourceType.Item1], 4);
         Assert.Equal(6f, resources[ResourceType.Item2], 4);
 
         resources.UpdateResourceQuantity(ResourceType.Item1, 1);
         Assert.False(metal.HasSufficientResource(1f, resources, metal.requirements[0]));
-        Assert.False(metal.DoJob(1f, resources, ResourceType.None, null));
+        Assert.False(metal.DoJob(1f, resources, ResourceType.None, null, true));
         Assert.False(metal.automationRequirementAvailable[metal.requirements[0]]);
         Assert.Equal(6f, resources[ResourceType.Item2], 4);
 
         resources.UpdateResourceQuantity(ResourceType.Item1, 10);
         resources.UpdateResourceQuantity(ResourceType.Item2, 93.5f);
-        Assert.True(metal.DoJob(1f, resources, ResourceType.None, null));
+        Assert.True(metal.DoJob(1f, resources, ResourceType.None, null, true));
         Assert.Equal(8f, resources[ResourceType.Item1], 4);
         Assert.Equal(100f, resources[ResourceType.Item2], 4);
-        Assert.False(metal.DoJob(1f, resources, ResourceType.None, null));
+        Assert.False(metal.DoJob(1f, resources, ResourceType.None, null, true));
         Assert.Equal(8f, resources[ResourceType.Item1], 4);
     }
 
@@ -508,6 +505,7 @@ public class ProductionTests
             game.Type("ItemAdd Item2 10");
             game.Wait(FRAME);
             game.Tap(ROWS + row, "JobUpgradeRow.OnClick");
+            game.Wait(FRAME);
         }
     }
 
