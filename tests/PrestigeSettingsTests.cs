@@ -318,6 +318,8 @@ public class PrestigeSettingsTests
         Assert.Equal(new[] { "combat", "job_upgrade_purchase", "research_purchase", "skill_store_purchase" },
             Analytics.RecordedEvents.Select(e => e.name).Distinct().OrderBy(n => n));
         Assert.All(Analytics.RecordedEvents, e => Assert.Equal(Main.userId, e.userId));
+        Assert.StartsWith(main.player.MaxHealth + ", " + main.player.MaxShield + ", ",
+            (string) Analytics.RecordedEvents.First(e => e.name == "combat").data["battle_stats"]);
         Assert.Contains(main.analogController.Queued, e => e is GenericEvent);
 
         int recorded = Analytics.RecordedEvents.Count;

@@ -1282,7 +1282,7 @@ public class Main : MonoBehaviour
             battleResult.StageReference,
             battleResult.OpponentName,
             player.MaxHealth,
-            player.MaxHealth,
+            player.MaxShield,
             player.ShieldRegeneration,
             player.ShieldRecovery,
             player.UnlockedSkillSlots,
