@@ -7,10 +7,7 @@ namespace com.adjust.sdk
     {
         public AdjustEvent(string eventToken)
         {
-            this.eventToken = eventToken;
         }
-
-        public string eventToken { get; private set; }
     }
 
     public static class Adjust

@@ -14,11 +14,6 @@ namespace Opencoding.CommandHandlerSystem
     {
         public AutocompleteAttribute(Type type, string methodName)
         {
-            this.Type = type;
-            this.MethodName = methodName;
         }
-
-        public Type Type { get; private set; }
-        public string MethodName { get; private set; }
     }
 }

@@ -19,9 +19,6 @@ namespace Opencoding.CommandHandlerSystem
             public string description;
         }
 
-        private const BindingFlags HandlerFlags =
-            BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-
         private static readonly Dictionary<string, Command> commands =
             new Dictionary<string, Command>(StringComparer.OrdinalIgnoreCase);
 
@@ -32,14 +29,14 @@ namespace Opencoding.CommandHandlerSystem
 
         public static void RegisterCommandHandlers(object obj)
         {
-            foreach (MethodInfo method in obj.GetType().GetMethods(HandlerFlags))
+            foreach (MethodInfo method in obj.GetType().GetMethods())
             {
                 CommandHandlerAttribute attribute = method.GetCustomAttribute<CommandHandlerAttribute>();
                 if (attribute == null) continue;
 
                 commands[method.Name] = new Command
                 {
-                    target = method.IsStatic ? null : obj,
+                    target = obj,
                     method = method,
                     description = attribute.Description
                 };
@@ -144,10 +141,8 @@ namespace Opencoding.CommandHandlerSystem
         private static string TypeName(Type type)
         {
             if (type == typeof(string)) return "string";
-            if (type == typeof(bool)) return "bool";
             if (type == typeof(int)) return "int";
             if (type == typeof(float)) return "float";
-            if (type == typeof(double)) return "double";
             return type.Name;
         }
 
@@ -206,12 +201,7 @@ namespace Opencoding.CommandHandlerSystem
                 return true;
             }
 
-            if (type == typeof(bool))
-            {
-                bool b;
-                if (bool.TryParse(text, out b)) value = b;
-            }
-            else if (type == typeof(int))
+            if (type == typeof(int))
             {
                 int i;
                 if (int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out i)) value = i;
@@ -220,11 +210,6 @@ namespace Opencoding.CommandHandlerSystem
             {
                 float f;
                 if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out f)) value = f;
-            }
-            else if (type == typeof(double))
-            {
-                double d;
-                if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out d)) value = d;
             }
             else
             {

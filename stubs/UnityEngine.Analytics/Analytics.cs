@@ -5,17 +5,16 @@ namespace UnityEngine.Analytics
 {
     public enum AnalyticsResult
     {
-        Ok,
-        InvalidData
+        Ok
     }
 
     public class AnalyticsEventRecord
     {
         public readonly string userId;
         public readonly string name;
-        public readonly Dictionary<string, object> data;
+        public readonly IDictionary<string, object> data;
 
-        public AnalyticsEventRecord(string userId, string name, Dictionary<string, object> data)
+        public AnalyticsEventRecord(string userId, string name, IDictionary<string, object> data)
         {
             this.userId = userId;
             this.name = name;
@@ -27,22 +26,17 @@ namespace UnityEngine.Analytics
     {
         public static readonly List<AnalyticsEventRecord> RecordedEvents = new List<AnalyticsEventRecord>();
 
-        public static string UserId { get; private set; }
+        private static string userId;
 
         public static AnalyticsResult SetUserId(string userId)
         {
-            UserId = userId;
+            Analytics.userId = userId;
             return AnalyticsResult.Ok;
         }
 
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
-            if (string.IsNullOrEmpty(customEventName)) return AnalyticsResult.InvalidData;
-
-            Dictionary<string, object> data = eventData == null
-                ? new Dictionary<string, object>()
-                : new Dictionary<string, object>(eventData);
-            RecordedEvents.Add(new AnalyticsEventRecord(UserId, customEventName, data));
+            RecordedEvents.Add(new AnalyticsEventRecord(userId, customEventName, eventData));
             return AnalyticsResult.Ok;
         }
     }

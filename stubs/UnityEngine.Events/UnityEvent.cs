@@ -1,37 +1,13 @@
-// Stand-in for Unity's UnityEvent and UnityAction (UnityEngine.Events).
+// Stand-in for Unity's UnityEvent (UnityEngine.Events): its listeners would be wired in the scene, which is not written.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
     [Serializable]
     public class UnityEvent
     {
-        private readonly List<UnityAction> listeners = new List<UnityAction>();
-
-        public void AddListener(UnityAction call)
-        {
-            this.listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            this.listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            this.listeners.Clear();
-        }
-
         public void Invoke()
         {
-            foreach (UnityAction listener in this.listeners.ToArray())
-            {
-                listener();
-            }
         }
     }
 }

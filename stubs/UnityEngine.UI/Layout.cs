@@ -17,12 +17,10 @@ namespace UnityEngine.UI
     public class ContentSizeFitter : UIBehaviour
     {
         // Fits the height to the Text on the same object: one line of fontSize per text line (no wrapping).
-        public virtual void SetLayoutVertical()
+        public void SetLayoutVertical()
         {
-            RectTransform rectTransform = this.transform as RectTransform;
+            RectTransform rectTransform = (RectTransform)this.transform;
             Text text = this.GetComponent<Text>();
-            if (rectTransform == null || text == null) return;
-
             int lineCount = text.text.Split('\n').Length;
             rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.x, lineCount * text.fontSize);
         }

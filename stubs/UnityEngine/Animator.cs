@@ -26,22 +26,15 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo("Idle");
+            return new AnimatorStateInfo();
         }
     }
 
     public struct AnimatorStateInfo
     {
-        private readonly string stateName;
-
-        internal AnimatorStateInfo(string stateName)
-        {
-            this.stateName = stateName;
-        }
-
         public bool IsName(string name)
         {
-            return name == this.stateName;
+            return name == "Idle";
         }
     }
 }

@@ -51,10 +51,5 @@ namespace UnityEngine
         {
             return System.HashCode.Combine(this.r, this.g, this.b, this.a);
         }
-
-        public override string ToString()
-        {
-            return System.FormattableString.Invariant($"RGBA({this.r:F3}, {this.g:F3}, {this.b:F3}, {this.a:F3})");
-        }
     }
 }

@@ -13,18 +13,5 @@ namespace UnityEngine
             this.y = y;
             this.z = z;
         }
-
-        public Vector3(float x, float y) : this(x, y, 0f)
-        {
-        }
-
-        public static Vector3 zero => new Vector3(0f, 0f, 0f);
-
-        public static Vector3 one => new Vector3(1f, 1f, 1f);
-
-        public override string ToString()
-        {
-            return System.FormattableString.Invariant($"({this.x:F1}, {this.y:F1}, {this.z:F1})");
-        }
     }
 }

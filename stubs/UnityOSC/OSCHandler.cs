@@ -9,7 +9,7 @@ public class OSCHandler
 {
     private static readonly OSCHandler instance = new OSCHandler();
 
-    private readonly Dictionary<string, UdpClient> clients = new Dictionary<string, UdpClient>();
+    private UdpClient client;
 
     public static OSCHandler Instance => instance;
 
@@ -17,35 +17,20 @@ public class OSCHandler
     {
         string host = Environment.GetEnvironmentVariable("OSC_HOST");
         string port = Environment.GetEnvironmentVariable("OSC_PORT");
-        this.CreateClient("Unity", string.IsNullOrEmpty(host) ? "127.0.0.1" : host,
-            string.IsNullOrEmpty(port) ? 9000 : int.Parse(port));
+        this.client?.Dispose();
+        this.client = new UdpClient();
+        this.client.Connect(string.IsNullOrEmpty(host) ? "127.0.0.1" : host, string.IsNullOrEmpty(port) ? 9000 : int.Parse(port));
     }
 
-    private void CreateClient(string clientId, string host, int port)
-    {
-        UdpClient existing;
-        if (this.clients.TryGetValue(clientId, out existing)) existing.Dispose();
-
-        UdpClient client = new UdpClient();
-        client.Connect(host, port);
-        this.clients[clientId] = client;
-    }
-
+    // Init creates the one client, "Unity", that clientId names.
     public void SendMessageToClient<T>(string clientId, string address, List<T> values)
     {
-        UdpClient client;
-        if (!this.clients.TryGetValue(clientId, out client))
-        {
-            UnityEngine.Debug.LogError("OSC client '" + clientId + "' does not exist.");
-            return;
-        }
-
         byte[] packet = EncodeMessage(address, values);
-        client.Send(packet, packet.Length);
+        this.client.Send(packet, packet.Length);
     }
 
     // OSC 1.0 message: address, type tag string, then the arguments (big-endian, strings padded to 4 bytes).
-    public static byte[] EncodeMessage<T>(string address, List<T> values)
+    private static byte[] EncodeMessage<T>(string address, List<T> values)
     {
         StringBuilder typeTags = new StringBuilder(",");
         MemoryStream arguments = new MemoryStream();

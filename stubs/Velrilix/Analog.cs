@@ -5,30 +5,12 @@ using Velrilix.Library.Analog.Events.Base;
 
 namespace Velrilix.Library.Analog
 {
+    // The context sent with each event; nothing is sent, so it is not kept.
     public class EventContext
     {
-        public readonly GameName gameName;
-        public readonly EnvironmentName environmentName;
-        public readonly string userId;
-        public readonly string appVersion;
-        public readonly int sessionNumber;
-        public readonly int sessionLength;
-        public readonly int purchaseCount;
-        public readonly int purchaseTotal;
-        public readonly Dictionary<string, string> extra;
-
         public EventContext(GameName gameName, EnvironmentName environmentName, string userId, string appVersion,
             int sessionNumber, int sessionLength, int purchaseCount, int purchaseTotal, Dictionary<string, string> extra)
         {
-            this.gameName = gameName;
-            this.environmentName = environmentName;
-            this.userId = userId;
-            this.appVersion = appVersion;
-            this.sessionNumber = sessionNumber;
-            this.sessionLength = sessionLength;
-            this.purchaseCount = purchaseCount;
-            this.purchaseTotal = purchaseTotal;
-            this.extra = extra;
         }
     }
 
@@ -39,7 +21,6 @@ namespace Velrilix.Library.Analog
         public Analog(EventContext eventContext, bool enabled, AnalogController controller, string url, string apiKey,
             int dispatchSeconds)
         {
-            this.eventContext = eventContext;
             this.Enabled = enabled;
             this.controller = controller;
 
@@ -55,25 +36,19 @@ namespace Velrilix.Library.Analog
 
         public void Send(BaseEvent analogEvent)
         {
-            if (!this.Enabled) return;
-
-            analogEvent.event_context = this.eventContext;
-            this.controller.Enqueue(analogEvent);
+            if (this.Enabled) this.controller.Enqueue(analogEvent);
         }
     }
 
-    // Holds the queued batch; dispatching hands it on to the dispatched record (there is no server).
+    // Holds the queued batch; dispatching drops it (there is no server).
     public class AnalogController
     {
         private readonly List<BaseEvent> queue = new List<BaseEvent>();
 
-        public bool Initialized { get; private set; }
         public List<BaseEvent> Queued => this.queue;
-        public List<BaseEvent> Dispatched { get; } = new List<BaseEvent>();
 
         public void Initialize()
         {
-            this.Initialized = true;
         }
 
         public void LoadContent()
@@ -88,7 +63,6 @@ namespace Velrilix.Library.Analog
 
         public void DispatchBatch()
         {
-            this.Dispatched.AddRange(this.queue);
             this.queue.Clear();
         }
     }

@@ -1,44 +1,25 @@
 // Stand-in for the Velrilix Analog base event types (Velrilix.Library.Analog.Events.Base and .Base.App).
-using System.Collections.Generic;
 using Velrilix.Library.Analog.Events.Base.App;
 
 namespace Velrilix.Library.Analog.Events.Base
 {
     public class EventInfo
     {
-        public string type;
         public string name;
     }
 
+    // An event's type and data go to the server with it; nothing is sent, so only its name is kept.
     public class BaseEvent
     {
         public readonly EventInfo event_info;
-        public readonly Dictionary<string, object> event_data = new Dictionary<string, object>();
-        public EventContext event_context;
 
-        public BaseEvent(string type, string name)
+        public BaseEvent(string name)
         {
-            this.event_info = new EventInfo { type = type, name = name };
-        }
-
-        public void AddEventData(string key, int value)
-        {
-            this.event_data[key] = value;
-        }
-
-        public void AddEventData(string key, float value)
-        {
-            this.event_data[key] = value;
-        }
-
-        public void AddEventData(string key, string value)
-        {
-            this.event_data[key] = value;
+            this.event_info = new EventInfo { name = name };
         }
 
         public void AddEventData(string key, object value)
         {
-            this.event_data[key] = value;
         }
     }
 
@@ -62,7 +43,7 @@ namespace Velrilix.Library.Analog.Events.Base.App
     // Base of the application lifecycle events.
     public class ApplicationEvent : BaseEvent
     {
-        protected ApplicationEvent(string name) : base("application", name)
+        protected ApplicationEvent(string name) : base(name)
         {
         }
     }

@@ -5,18 +5,15 @@ namespace Velrilix.Library.Analog.Events
 {
     public class GenericEvent : BaseEvent
     {
-        public GenericEvent(string type, string name) : base(type, name)
+        public GenericEvent(string type, string name) : base(name)
         {
         }
     }
 
     public class AdRequest : BaseEvent
     {
-        public AdRequest(string adType, string network, string placement) : base("ad", "ad_request")
+        public AdRequest(string adType, string network, string placement) : base("ad_request")
         {
-            this.AddEventData("ad_type", adType);
-            this.AddEventData("network", network);
-            this.AddEventData("placement", placement);
         }
     }
 
@@ -29,12 +26,8 @@ namespace Velrilix.Library.Analog.Events
             Finished
         }
 
-        public AdResponse(string adType, string network, Status status, string placement) : base("ad", "ad_response")
+        public AdResponse(string adType, string network, Status status, string placement) : base("ad_response")
         {
-            this.AddEventData("ad_type", adType);
-            this.AddEventData("network", network);
-            this.AddEventData("status", status.ToString());
-            this.AddEventData("placement", placement);
         }
     }
 }

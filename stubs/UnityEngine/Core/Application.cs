@@ -58,7 +58,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         F5 = 286,
     }
 

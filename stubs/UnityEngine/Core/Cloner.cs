@@ -9,10 +9,10 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal static Object Clone(Object original, Transform parent)
+        // The game instantiates GameObjects only.
+        internal static Object Clone(Object original)
         {
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if ((object)source == null) throw new ArgumentException("The Object to instantiate is null or not a GameObject or component.");
+            var source = (GameObject)original;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject root = CopyTree(source, map);
             foreach (var pair in map.ToArray())
@@ -20,9 +20,8 @@ namespace UnityEngine
                     foreach (FieldInfo field in Serialization.Fields(from.GetType(), true))
                         if (TryCopy(field.GetValue(from), field.FieldType, map, out object value)) field.SetValue(pair.Value, value);
             root.name = source.name + "(Clone)";
-            if (parent != null) root.transform.SetParent(parent, false);
             Engine.Refresh(root);
-            return (Object)map[original];
+            return root;
         }
 
         // The copy stays inactive while it is built, so nothing in it wakes up before its fields are copied.

@@ -22,9 +22,6 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get; internal set; }
-
-        public float progress => this.isDone ? 1f : 0f;
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -66,14 +63,11 @@ namespace UnityEngine
             {
                 coroutine.done = true;
                 running.Remove(coroutine);
-                foreach (var waiting in running.ToArray())
-                    if (waiting.waitingOn == coroutine && !waiting.done) Step(waiting);
                 return;
             }
             object current = coroutine.routine.Current;
             coroutine.yieldFrame = Time.frameCount;
             if (current is WaitForSeconds wait) coroutine.resumeTime = Time.time + wait.seconds;
-            if (current is IEnumerator nested) current = Start(coroutine.owner, nested);
             coroutine.waitingOn = current;
         }
 
@@ -87,8 +81,6 @@ namespace UnityEngine
                 {
                     WaitForEndOfFrame _ => true,
                     WaitForSeconds _ => Time.time >= coroutine.resumeTime,
-                    Coroutine other => other.done,
-                    AsyncOperation operation => operation.isDone,
                     _ => coroutine.yieldFrame < Time.frameCount,
                 };
                 if (ready) Step(coroutine);

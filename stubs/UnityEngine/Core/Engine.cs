@@ -136,7 +136,6 @@ namespace UnityEngine
             foreach (var gameObject in objects.ToArray())
             {
                 if (!gameObject.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(gameObject)) yield return gameObject;
                 foreach (var component in gameObject.components)
                     if (type.IsInstanceOfType(component) && !component.destroyed) yield return component;
             }
@@ -160,39 +159,24 @@ namespace UnityEngine
             {
                 var list = pendingDestroy.ToArray();
                 pendingDestroy.Clear();
-            timedDestroy.Clear();
                 foreach (var obj in list) DestroyNow(obj);
             }
         }
 
+        // The game destroys GameObjects only.
         internal static void DestroyNow(Object obj)
         {
-            if (obj.destroyed) return;
-            switch (obj)
-            {
-                case GameObject gameObject:
-                    var tree = gameObject.Descendants(false).ToList();
-                    foreach (var g in tree)
-                        foreach (var component in g.components.ToArray())
-                            End(component);
-                    foreach (var g in tree)
-                    {
-                        g.destroyed = true;
-                        objects.Remove(g);
-                    }
-                    gameObject.transform.parent?.children.Remove(gameObject.transform);
-                    break;
-                case Transform transform:
-                    Debug.LogError("Destroying the transform component is not permitted; destroy its GameObject instead.");
-                    break;
-                case Component component:
+            if (obj.destroyed || !(obj is GameObject gameObject)) return;
+            var tree = gameObject.Descendants(false).ToList();
+            foreach (var g in tree)
+                foreach (var component in g.components.ToArray())
                     End(component);
-                    component.gameObject.components.Remove(component);
-                    break;
-                default:
-                    obj.destroyed = true;
-                    break;
+            foreach (var g in tree)
+            {
+                g.destroyed = true;
+                objects.Remove(g);
             }
+            gameObject.transform.parent?.children.Remove(gameObject.transform);
         }
 
         private static void End(Component component)
@@ -216,7 +200,6 @@ namespace UnityEngine
         {
             if (silent)
             {
-                foreach (var behaviour in behaviours) Coroutines.StopAll(behaviour);
                 foreach (var gameObject in objects)
                 {
                     gameObject.destroyed = true;
@@ -230,6 +213,7 @@ namespace UnityEngine
                 foreach (var gameObject in objects.Where(g => g.transform.parent == null).ToArray()) DestroyNow(gameObject);
             }
             pendingDestroy.Clear();
+            timedDestroy.Clear();
         }
     }
 }

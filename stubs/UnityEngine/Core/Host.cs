@@ -13,7 +13,6 @@ namespace UnityEngine
         {
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
-            Time.realtimeSinceStartup += deltaTime;
             Time.frameCount++;
             SceneManager.LoadPending();
             Engine.Frame();
@@ -37,11 +36,11 @@ namespace UnityEngine
             Engine.DestroyAll(true);
             Coroutines.Clear();
             SceneManager.Clear();
-            Time.deltaTime = Time.time = Time.realtimeSinceStartup = 0f;
+            Time.deltaTime = Time.time = 0f;
             Time.frameCount = 0;
         }
 
-        // The components of type T (or GameObjects) on active GameObjects.
+        // The components of type T on active GameObjects.
         public static T[] FindAll<T>() where T : Object => Engine.FindActive(typeof(T)).Cast<T>().ToArray();
 
         // A GameObject by a '/'-separated path of names from a root object, active or not; null if there is none.

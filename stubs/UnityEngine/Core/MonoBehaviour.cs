@@ -22,14 +22,8 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            for (var type = this.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
-            {
-                MethodInfo method = type.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
-                if (method != null && typeof(IEnumerator).IsAssignableFrom(method.ReturnType))
-                    return this.StartCoroutine((IEnumerator)method.Invoke(this, null));
-            }
-            Debug.LogError("Coroutine '" + methodName + "' couldn't be started: no such method on " + this.GetType().Name);
-            return null;
+            MethodInfo method = this.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            return this.StartCoroutine((IEnumerator)method.Invoke(this, null));
         }
     }
 }

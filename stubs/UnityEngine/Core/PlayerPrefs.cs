@@ -20,16 +20,9 @@ namespace UnityEngine
                 if (path != loadedPath)
                 {
                     loadedPath = path;
-                    ints = null;
-                    try
-                    {
-                        if (File.Exists(path)) ints = JsonConvert.DeserializeObject<Dictionary<string, int>>(File.ReadAllText(path));
-                    }
-                    catch (JsonException e)
-                    {
-                        Debug.LogError("PlayerPrefs: bad file " + path + ": " + e.Message);
-                    }
-                    ints ??= new Dictionary<string, int>();
+                    ints = File.Exists(path)
+                        ? JsonConvert.DeserializeObject<Dictionary<string, int>>(File.ReadAllText(path))
+                        : new Dictionary<string, int>();
                 }
                 return ints;
             }

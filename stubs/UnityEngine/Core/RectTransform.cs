@@ -9,9 +9,9 @@ namespace UnityEngine
 
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMin { get; set; }
 
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; set; }
 
         public Vector2 offsetMin
         {
@@ -37,6 +37,6 @@ namespace UnityEngine
             }
         }
 
-        public Rect rect => new Rect(-this.pivot.x * this.sizeDelta.x, -this.pivot.y * this.sizeDelta.y, this.sizeDelta.x, this.sizeDelta.y);
+        public Rect rect => new Rect(this.sizeDelta.x, this.sizeDelta.y);
     }
 }

@@ -28,21 +28,15 @@ namespace UnityEngine
             EnsureLoaded();
             var found = assets.FirstOrDefault(a => a.asset is T && (a.path.Equals(path, StringComparison.OrdinalIgnoreCase) || a.asset.name == path)).asset;
             if (found != null) return (T)found;
-            if (!Serialization.IsAsset(typeof(T)) || typeof(T) == typeof(Object)) return null;
+            if (!Serialization.IsAsset(typeof(T))) return null;
             var blank = (T)Serialization.Create(typeof(T));
             blank.name = path;
             return blank;
         }
 
-        public static Object Load(string path) => Load<Object>(path);
-
-        // The loaded assets of a type, and the live scene objects of that type, active or not.
-        public static Object[] FindObjectsOfTypeAll(Type type)
-        {
-            var loaded = assets?.Select(a => a.asset) ?? Enumerable.Empty<Object>();
-            var scene = Engine.objects.Cast<Object>().Concat(Engine.objects.SelectMany(g => g.components));
-            return loaded.Concat(scene).Where(o => type.IsInstanceOfType(o) && !o.destroyed).ToArray();
-        }
+        // The loaded assets of a type.
+        public static Object[] FindObjectsOfTypeAll(Type type) =>
+            (assets?.Select(a => a.asset) ?? Enumerable.Empty<Object>()).Where(type.IsInstanceOfType).ToArray();
 
         private static void EnsureLoaded()
         {

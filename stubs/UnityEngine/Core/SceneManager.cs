@@ -17,7 +17,6 @@ namespace UnityEngine.SceneManagement
         private static readonly List<(Scene scene, Action builder)> scenes = new List<(Scene, Action)>();
         private static Scene activeScene = new Scene { buildIndex = -1 };
         private static Scene? pendingScene;
-        private static AsyncOperation pendingOperation;
 
         // The host's part: what scene `name` at `buildIndex` holds is made by `builder` (GameObjects and components).
         public static void RegisterScene(string name, int buildIndex, Action builder)
@@ -28,15 +27,12 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => activeScene;
 
-        public static void LoadScene(int sceneBuildIndex) => Request(Find(s => s.buildIndex == sceneBuildIndex, "build index " + sceneBuildIndex), null);
-
-        public static void LoadScene(string sceneName) => Request(Find(s => s.name == sceneName, "'" + sceneName + "'"), null);
+        public static void LoadScene(int sceneBuildIndex) => Request(Find(s => s.buildIndex == sceneBuildIndex, "build index " + sceneBuildIndex));
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
-            var operation = new AsyncOperation();
-            Request(Find(s => s.name == sceneName, "'" + sceneName + "'"), operation);
-            return operation;
+            Request(Find(s => s.name == sceneName, "'" + sceneName + "'"));
+            return new AsyncOperation();
         }
 
         private static Scene? Find(Func<Scene, bool> match, string what)
@@ -48,31 +44,25 @@ namespace UnityEngine.SceneManagement
         }
 
         // A load asked for during a frame happens at the end of that frame; between frames, at the start of the next.
-        private static void Request(Scene? scene, AsyncOperation operation)
+        private static void Request(Scene? scene)
         {
-            if (scene == null) return;
-            pendingScene = scene;
-            pendingOperation = operation;
+            if (scene != null) pendingScene = scene;
         }
 
         internal static void LoadPending()
         {
             if (pendingScene == null) return;
             Scene scene = pendingScene.Value;
-            AsyncOperation operation = pendingOperation;
             pendingScene = null;
-            pendingOperation = null;
             Engine.DestroyAll(false);
             activeScene = scene;
             Build(scenes.First(s => s.scene.buildIndex == scene.buildIndex).builder);
-            if (operation != null) operation.isDone = true;
         }
 
         internal static void Clear()
         {
             activeScene = new Scene { buildIndex = -1 };
             pendingScene = null;
-            pendingOperation = null;
         }
 
         // Components added by the builder get their placeholders and wake up after it returns, as after deserializing.
