@@ -51,6 +51,10 @@ public static class Scenes
         main.battleEndOverlayView = Child("battleEndOverlayView", main.gameObject).AddComponent<BattleEndOverlayView>();
         main.battleEndOverlayView.animationDuration = 1f;
 
+        // The notification panel's closing clip hands the panel back when it ends.
+        NotificationPanelView notifications = main.notificationPanelView = Child("notificationPanelView", main.gameObject).AddComponent<NotificationPanelView>();
+        notifications.animator = Clips(notifications.gameObject, 0.5f, "OnAnimationComplete", null, "ReverseAnimate");
+
         // The one overlay that popups are shown on (found by type, so it comes first).
         PopupPortal popupPortal = Child("popupPortal", main.gameObject).AddComponent<PopupPortal>();
 
@@ -108,9 +112,26 @@ public static class Scenes
         JobPanelView view = Child(name, parent).AddComponent<JobPanelView>();
         view.detailsView = Child("details", view.gameObject).AddComponent<DetailsView>();
         view.details = view.detailsView.gameObject;
+        // The details arrow's refusal clips show its error text and hand back when they end.
+        view.detailsArrowView = Child("detailsArrowView", view.gameObject).AddComponent<DetailsArrowView>();
+        view.detailsArrowView.errorText = Child("errorText", view.detailsArrowView.gameObject).AddComponent<Text>();
+        view.detailsArrowView.animator = Clips(view.detailsArrowView.gameObject, 2f, "OnAnimationComplete", view.detailsArrowView.errorText.gameObject, "Animate", "AnimateDark");
         view.addWorkerButton = WorkerButton("addWorkerButton", view.gameObject);
         view.removeWorkerButton = WorkerButton("removeWorkerButton", view.gameObject);
         return view.gameObject;
+    }
+
+    // An Animator on the view that its clips' event calls: each trigger plays a clip of the given length.
+    private static Animator Clips(GameObject view, float length, string functionName, GameObject shown, params string[] triggers)
+    {
+        Animator animator = view.AddComponent<Animator>();
+        foreach (string trigger in triggers)
+        {
+            var clip = new AnimationClip { trigger = trigger, length = length, functionName = functionName };
+            if (shown != null) clip.shows.Add(shown);
+            animator.clips.Add(clip);
+        }
+        return animator;
     }
 
     private static GameObject WorkerButton(string name, GameObject parent)

@@ -35,6 +35,7 @@ public class ProductionTests
         Assert.False(metal.job.jobStarted);
         Assert.Equal(1f, resources[ResourceType.Item1]);
         Assert.Equal("INSUFFICIENT MATERIALS - EXPAND PANEL TO VIEW REQUIREMENTS", metal.detailsArrowView.errorText.text);
+        Assert.True(metal.detailsArrowView.errorText.gameObject.activeSelf);
 
         game.Type("ItemAdd Item1 3");
         game.Wait(0.1f);
@@ -44,15 +45,18 @@ public class ProductionTests
         Assert.Equal(2f, resources[ResourceType.Item1]);
         game.Wait(2f);
         Assert.Equal(1f, resources[ResourceType.Item2]);
+        Assert.False(metal.detailsArrowView.errorText.gameObject.activeSelf);
 
         game.Type("ItemAdd Item1 100");
+        game.Type("ItemAdd Item2 100");
         game.Wait(0.1f);
         Assert.Equal(20f, resources[ResourceType.Item1]);
-        game.Tap(ORE + "/jobButton", "JobButtonView.OnClick");
-        game.Wait(1.1f);
-        Assert.False(ore.job.jobStarted);
+        game.Tap(METAL + "/jobButton", "JobButtonView.OnClick");
+        game.Wait(0.1f);
+        Assert.False(metal.job.jobStarted);
         Assert.Equal(20f, resources[ResourceType.Item1]);
-        Assert.Equal("ITEM CAP REACHED - JOB ATTEMPT FAILED", ore.detailsArrowView.errorText.text);
+        Assert.Equal("ITEM CAP REACHED - JOB ATTEMPT FAILED", metal.detailsArrowView.errorText.text);
+        Assert.True(metal.detailsArrowView.errorText.gameObject.activeSelf);
     }
 
     [Fact]

@@ -9,7 +9,6 @@ public class ResearchTests
 {
     private const string ITEMS = "Main/researchPage/scrollContentContainer/";
     private const string NAV = "Main/navMenu";
-    private const string PANEL = "Main/notificationPanelView";
 
     [Fact]
     public void TappingTopicsPaysAndAppliesEachTiersUnlocksAndTheHistoryAndHidingFollow()
@@ -87,12 +86,9 @@ public class ResearchTests
         Assert.Equal(new[] { "Our metal caught the eye of some researchers." }, LogTexts(main));
 
         game.Type("ItemAdd Item2 1");
-        game.Wait(0.5f);
-        game.Tap(PANEL, "NotificationPanelView.OnAnimationComplete");
-        game.Wait(0.5f);
+        game.Wait(9.5f);
         Assert.Equal("New log available.", main.notificationPanelView.notificationText.text);
-        game.Tap(PANEL, "NotificationPanelView.OnAnimationComplete");
-        game.Wait(0.5f);
+        game.Wait(7f);
         Assert.False(main.notificationPanelView.notificationBody.activeSelf);
         Assert.Single(LogTexts(main));
         Assert.False(main.jobPanelDict[ResourceType.Prestige].job.unlocked);
@@ -141,17 +137,14 @@ public class ResearchTests
         Assert.Equal("first", panel.notificationText.text);
         Assert.False(panel.animator.GetBool("ReverseAnimate"));
 
-        game.Wait(7.5f);
-        Assert.True(panel.animator.GetBool("ReverseAnimate"));
+        game.Wait(7.2f);
         Assert.Equal("first", panel.notificationText.text);
 
-        game.Tap(PANEL, "NotificationPanelView.OnAnimationComplete");
-        game.Wait(0.1f);
+        game.Wait(0.6f);
         Assert.Equal("second", panel.notificationText.text);
         Assert.True(panel.notificationBody.activeSelf);
 
-        game.Tap(PANEL, "NotificationPanelView.OnAnimationComplete");
-        game.Wait(0.1f);
+        game.Wait(7.6f);
         Assert.False(panel.notificationBody.activeSelf);
     }
 

@@ -71,6 +71,7 @@ namespace UnityEngine
             Each("FixedUpdate");
             Each("Update");
             Coroutines.Resume(false);
+            Animator.Advance();
             Each("LateUpdate");
             Coroutines.Resume(true);
             foreach (var timed in timedDestroy.Where(t => t.due <= Time.time).ToArray())
