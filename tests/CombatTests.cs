@@ -282,6 +282,9 @@ public class CombatTests
 
         game.Type("ResetCombat");
         game.Wait(0.1f);
+        Assert.True(battle.BattleComplete);
+        StartBattle(game);
+        battle = main.battleController.GetCurrentBattle();
         Assert.False(battle.BattleComplete);
         game.Type("SkipCombat");
         game.Wait(0.1f);

@@ -125,6 +125,20 @@ public class PrestigeSettingsTests
         Assert.Equal(Main.SPEED_BOOST_DURATION - 102f, Main.speedBoostTimer, 0.5f);
         Assert.Equal(Main.SPEED_BOOST_RECHARGE - 102f, Main.speedBoostRechargeTimer, 0.5f);
 
+        game.Type("JobModuleUnlock Item1");
+        game.Type("ItemAdd Worker 1");
+        game.Wait(0.1f);
+        game.Tap(ORE, "JobPanelView.IncrementWorkers", ORE + "/addWorkerButton");
+        game.Tap(ORE, "JobPanelView.SwitchMode");
+        game.Wait(0.1f);
+        game.Type("ItemAdd Item1 -20");
+        Main.speedBoostTimer = 10f;
+        Host.Pause(true);
+        main.pausedDateTime = main.pausedDateTime.AddSeconds(-20);
+        Host.Pause(false);
+        // A boost that ends while the app is away keeps its multiplier for its share: one worker at half speed.
+        Assert.Equal(0.5f * (10f * 1.63f + 10f * 1.13f), main.resourceCollection[ResourceType.Item1], 0.1f);
+
         Main.speedBoostTimer = 0f;
         Assert.False(main.TriggerTimeAcceleration());
         Host.Pause(true);

@@ -1049,6 +1049,7 @@ public class Main : MonoBehaviour
 
         //deduct boost time
         float boostTime = Mathf.Min(timePaused, speedBoostTimer);
+        float boostMultiplier = GetTotalSpeedBoostMultiplier();
 
         speedBoostTimer = Mathf.Max(0, speedBoostTimer - timePaused);
         speedBoostRechargeTimer = Mathf.Max(0, speedBoostRechargeTimer - timePaused);
@@ -1056,7 +1057,7 @@ public class Main : MonoBehaviour
 
         timePaused -= boostTime;
         timePaused *= GetPrestigeEffect();
-        timePaused += boostTime * GetTotalSpeedBoostMultiplier();
+        timePaused += boostTime * boostMultiplier;
 
 
         float replayTick = Mathf.Max(REPLAY_TICK, timePaused / 1000f);

@@ -87,6 +87,7 @@ namespace Game.Battle
 
         private void OnBattleComplete(BattleResult battleResult, BattlePlayerAmmoPool playerAmmoPool)
         {
+            queuedOpponent = null;
             if (onBattleComplete != null)
             {
                 onBattleComplete.Invoke(battleResult, playerAmmoPool);
