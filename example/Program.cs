@@ -1,5 +1,5 @@
 // The start: plays the engine's part (scenes, 30 frames per second) and the device's (touch screen, display,
-// closing the app); each line typed on standard input is handled between frames.
+// sending the app to the background, closing it); each line typed on standard input is handled between frames.
 //   dotnet run --project example -- [--fast]
 using System;
 using System.Collections.Concurrent;
@@ -27,9 +27,9 @@ Scenes.Register();
 SceneManager.LoadScene(0);
 while (true)
 {
-    Device.Frame();
+    if (!Device.paused) Device.Frame();
     string line;
-    bool taken = Device.fast ? lines.TryTake(out line, Timeout.Infinite) : lines.TryTake(out line);
+    bool taken = Device.fast || Device.paused ? lines.TryTake(out line, Timeout.Infinite) : lines.TryTake(out line);
     if (!taken && !lines.IsCompleted) continue;
     if (!Device.Handle(taken ? line : "quit")) break;
 }
@@ -40,6 +40,10 @@ public static class Device
 
     // Frames run without sleeping (scripted runs).
     public static bool fast;
+
+    // The app is in the background: no frames run, and waited time is time away.
+    public static bool paused;
+    private static float away;
 
     private static readonly Stopwatch clock = Stopwatch.StartNew();
 
@@ -54,7 +58,8 @@ public static class Device
 
     public static void Wait(float seconds)
     {
-        for (int i = (int)Math.Round(seconds / FRAME_TIME); i > 0; i--) Frame();
+        if (paused) away += seconds;
+        else for (int i = (int)Math.Round(seconds / FRAME_TIME); i > 0; i--) Frame();
     }
 
     // One typed line; false once the app is closed.
@@ -79,16 +84,32 @@ public static class Device
             case "tap":
                 Tap(rest);
                 return true;
+            case "pause":
+            case "resume":
+                Pause(words[0] == "pause");
+                return true;
             case "help":
                 Console.WriteLine("tap <object path> <Component>.<Method> [argument] - touch a button");
                 Console.WriteLine("screen - show the current page; wait <seconds> - let time pass; quit - close the app");
+                Console.WriteLine("pause / resume - send the app to the background and bring it back");
                 break;
         }
         CommandHandlers.Execute(line);
         return true;
     }
 
-    // Calls the method that the object's button or trigger calls, as a touch does.
+    // The app goes to the background or comes back; the clock moves on by the time waited while away.
+    private static void Pause(bool pause)
+    {
+        if (pause == paused) return;
+        Main main = UnityEngine.Object.FindObjectOfType<Main>();
+        if (!pause && main != null) main.pausedDateTime = main.pausedDateTime.AddSeconds(-away);
+        paused = pause;
+        away = 0f;
+        Host.Pause(pause);
+    }
+
+    // Calls the method that the touched object's button or trigger calls: its component is on the object or a parent.
     private static void Tap(string text)
     {
         string[] words = text.Split(' ');
@@ -102,12 +123,15 @@ public static class Device
         string[] names = words[at].Split('.');
         string argument = string.Join(" ", words.Skip(at + 1));
         GameObject target = Host.Find(path);
-        if (target == null || !target.activeInHierarchy)
+        Main main = UnityEngine.Object.FindObjectOfType<Main>();
+        if (target == null || !target.activeInHierarchy || (main != null && main.loadingOverlay.activeInHierarchy))
         {
             Console.WriteLine("Nothing on screen at " + path);
             return;
         }
-        MonoBehaviour component = target.GetComponentsInChildren<MonoBehaviour>().FirstOrDefault(c => c.gameObject == target && c.GetType().Name == names[0]);
+        MonoBehaviour component = null;
+        for (Transform touched = target.transform; touched != null && component == null; touched = touched.parent)
+            component = touched.gameObject.GetComponentsInChildren<MonoBehaviour>().FirstOrDefault(c => c.gameObject == touched.gameObject && c.GetType().Name == names[0]);
         MethodInfo method = component?.GetType().GetMethods().FirstOrDefault(m => m.Name == names[1] && m.GetParameters().Length <= 1);
         if (method == null)
         {

@@ -80,7 +80,7 @@ public class StartTests
     }
 
     [Fact]
-    public void TimeAwayIsReplayedOnTheNextStart()
+    public void TimeAwayIsReplayedOnResumeAndOnTheNextStart()
     {
         using var game = new GameRunner();
         Main main = game.Start();
@@ -90,6 +90,15 @@ public class StartTests
         game.Tap(ORE, "JobPanelView.SwitchMode");
         Assert.Equal(1f, main.jobPanelDict[ResourceType.Item1].job.Workers);
         float ore = main.resourceCollection[ResourceType.Item1];
+
+        game.Type("pause");
+        Assert.True(File.Exists(Path.Combine(game.dataPath, "GameSave.bin")));
+        game.Wait(10f);
+        Assert.Equal(ore, main.resourceCollection[ResourceType.Item1]);
+        game.Type("resume");
+        Assert.True(main.resourceCollection[ResourceType.Item1] >= ore + 4.5f, "ore " + ore + " -> " + main.resourceCollection[ResourceType.Item1]);
+        Assert.True(main.playerTotalTime >= 10);
+        ore = main.resourceCollection[ResourceType.Item1];
         game.Quit();
 
         MainSaveState save = SaveManager.LoadListFromDisk();
