@@ -90,7 +90,7 @@ public static class Device
                 return true;
             case "help":
                 Console.WriteLine("tap <object path> <Component>.<Method> [argument] - touch a button");
-                Console.WriteLine("screen - show the current page; wait <seconds> - let time pass; quit - close the app");
+                Console.WriteLine("screen - show what the display shows; wait <seconds> - let time pass; quit - close the app");
                 Console.WriteLine("pause / resume - send the app to the background and bring it back");
                 break;
         }
@@ -161,16 +161,21 @@ public static class Device
         return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
     }
 
-    // The display: the active Texts of the current page (or of the whole scene before Main shows one).
+    // The display: every active Text that the device shows, under the part of the screen that holds it – the current
+    // page by its name, each other shown part (overlay, popup, menu) by its path.
     private static void Screen()
     {
         Main main = UnityEngine.Object.FindObjectOfType<Main>();
         NavMenuView navMenu = main != null ? main.navMenu : null;
-        Text[] texts = navMenu != null && navMenu.pages != null
-            ? navMenu.pages[navMenu.currentPage].gameObject.GetComponentsInChildren<Text>()
-            : Host.FindAll<Text>();
-        Console.WriteLine("[" + (navMenu != null && navMenu.pages != null ? navMenu.currentPage.ToString() : SceneManager.GetActiveScene().name) + "]");
-        foreach (Text text in texts)
-            if (!string.IsNullOrEmpty(text.text)) Console.WriteLine(text.text);
+        foreach (Transform root in Host.FindAll<Transform>().Where(t => t.parent == null))
+            foreach (Transform part in root)
+            {
+                if (!part.gameObject.activeInHierarchy) continue;
+                var texts = part.GetComponentsInChildren<Text>().Where(t => !string.IsNullOrEmpty(t.text)).ToList();
+                if (texts.Count == 0) continue;
+                bool page = navMenu != null && navMenu.pages != null && navMenu.pages[navMenu.currentPage].gameObject == part.gameObject;
+                Console.WriteLine("[" + (page ? navMenu.currentPage + " page" : root.name + "/" + part.name) + "]");
+                foreach (Text text in texts) Console.WriteLine(text.text);
+            }
     }
 }

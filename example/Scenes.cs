@@ -38,7 +38,8 @@ public static class Scenes
         navMenu.logPage = main.logView.gameObject;
         navMenu.combatPage = Child("combatPage", main.gameObject);
 
-        // The combat page holds what each battle tab shows; the battle's end overlay plays a while before it hands back.
+        // The combat page holds what each battle tab shows; the battle's end overlay plays a while before it hands back;
+        // the battle transition overlay holds the texts that it shows.
         main.combatViewController = Child("combatViewController", navMenu.combatPage).AddComponent<CombatViewController>();
         main.loadoutViewController = Child("loadoutViewController", navMenu.combatPage).AddComponent<BattleLoadoutViewController>();
         main.equipmentViewController = Child("equipmentViewController", navMenu.combatPage).AddComponent<BattleEquipmentViewController>();
@@ -50,22 +51,28 @@ public static class Scenes
         battleTabs.statsTabContent = main.statsViewController.gameObject;
         main.battleEndOverlayView = Child("battleEndOverlayView", main.gameObject).AddComponent<BattleEndOverlayView>();
         main.battleEndOverlayView.animationDuration = 1f;
+        main.battleTransitionOverlay = Child("battleTransitionOverlay", main.gameObject).AddComponent<BattleTransitionOverlayView>();
+        main.battleTransitionOverlay.overlay = Child("overlay", main.battleTransitionOverlay.gameObject);
+        main.battleTransitionOverlay.headerText = Label("headerText", main.battleTransitionOverlay.overlay);
+        main.battleTransitionOverlay.opponentNameText = Label("opponentNameText", main.battleTransitionOverlay.overlay);
 
-        // The notification panel's closing clip hands the panel back when it ends.
+        // The notification panel shows its text in its body; its closing clip hands the panel back when it ends.
         NotificationPanelView notifications = main.notificationPanelView = Child("notificationPanelView", main.gameObject).AddComponent<NotificationPanelView>();
+        notifications.notificationBody = Child("notificationBody", notifications.gameObject);
+        notifications.notificationText = Label("notificationText", notifications.notificationBody);
         notifications.animator = Clips(notifications.gameObject, 0.5f, "OnAnimationComplete", null, "ReverseAnimate");
 
         // The one overlay that popups are shown on (found by type, so it comes first).
         PopupPortal popupPortal = Child("popupPortal", main.gameObject).AddComponent<PopupPortal>();
 
-        // Each nav button: its Image, a Text child and a second Image (images[1]).
-        navMenu.productionButton = NavButton("productionButton", navMenu.gameObject);
-        navMenu.researchButton = NavButton("researchButton", navMenu.gameObject);
-        navMenu.logButton = NavButton("logButton", navMenu.gameObject);
-        navMenu.combatButton = NavButton("combatButton", navMenu.gameObject);
+        // Each nav button: its Image, its label and a second Image (images[1]).
+        navMenu.productionButton = NavButton("productionButton", navMenu.gameObject, "PRODUCTION");
+        navMenu.researchButton = NavButton("researchButton", navMenu.gameObject, "RESEARCH");
+        navMenu.logButton = NavButton("logButton", navMenu.gameObject, "LOG");
+        navMenu.combatButton = NavButton("combatButton", navMenu.gameObject, "COMBAT");
 
         // The research page shows the settings button that Main initializes; the settings popup is hidden until
-        // that button shows it. Labelled buttons set their first text graphic; a research item shows and hides
+        // that button shows it on the popup portal, and its credits show only in their container. Labelled buttons set their first text graphic; a research item shows and hides
         // its history button's parent, not itself.
         ResearchController research = main.researchController = main.researchPage.AddComponent<ResearchController>();
         research.toggleButtonView = LabelledButton<CompletedResearchToggleButtonView>("toggleButtonView", research.gameObject);
@@ -75,8 +82,11 @@ public static class Scenes
         research.historyPopup = Child("historyPopup", research.gameObject).AddComponent<HistoryPopupView>();
         research.historyPopup.popupPortal = popupPortal;
         main.settingsButton = research.settingsButtonView = Child("settingsButton", research.gameObject).AddComponent<SettingsButtonView>();
+        main.settingsButton.popupPortal = popupPortal;
         SettingsPopupView settingsPopup = main.settingsButton.settingsPopup = Child("settingsPopup", main.settingsButton.gameObject).AddComponent<SettingsPopupView>();
         settingsPopup.gameObject.SetActive(false);
+        settingsPopup.creditsContainer = (RectTransform)Child("creditsContainer", settingsPopup.gameObject).transform;
+        settingsPopup.creditsView = Child("creditsView", settingsPopup.creditsContainer.gameObject).AddComponent<SettingsCreditsView>();
         SettingsToggleSectionView toggleSection = Child("toggleSectionPrefab", prefabs).AddComponent<SettingsToggleSectionView>();
         toggleSection.buttonView = LabelledButton<AbstractButtonView>("buttonView", toggleSection.gameObject);
         settingsPopup.toggleSectionPrefab = toggleSection.gameObject;
@@ -89,11 +99,11 @@ public static class Scenes
         return child;
     }
 
-    private static GameObject NavButton(string name, GameObject parent)
+    private static GameObject NavButton(string name, GameObject parent, string label)
     {
         GameObject button = Child(name, parent);
         button.AddComponent<Image>();
-        Child("text", button).AddComponent<Text>();
+        Child("text", button).AddComponent<Text>().text = label;
         Child("shaderAnim", button).AddComponent<Image>();
         return button;
     }
@@ -105,20 +115,60 @@ public static class Scenes
         return button;
     }
 
-    // The details that a job panel shows and animates are one object; the worker buttons' third Image
-    // (images[2]) is the one JobPanelView tints.
+    // The details that a job panel shows and animates are one object: it holds the stats, the upgrade options, the
+    // prestige details and the requirement rows. Each other part that the code shows and hides holds its texts: the
+    // automation details; the main container (hidden on simplified and ad panels) with the details' repair mask; the
+    // workers container with the mode switch, the workers module and the workers' repair mask; each repair mask its
+    // cost. The worker buttons' third Image (images[2]) is the one JobPanelView tints.
     private static GameObject JobPanel(string name, GameObject parent)
     {
         JobPanelView view = Child(name, parent).AddComponent<JobPanelView>();
-        view.detailsView = Child("details", view.gameObject).AddComponent<DetailsView>();
+        GameObject panel = view.gameObject;
+        view.detailsView = Child("details", panel).AddComponent<DetailsView>();
         view.details = view.detailsView.gameObject;
+        view.statsView = Child("statsView", view.details).AddComponent<StatsView>();
+        view.upgradeOptions = Child("upgradeOptions", view.details).AddComponent<UpgradeOptionsView>();
+        PrestigeViewController prestige = view.prestigeViewController = Child("prestigeViewController", panel).AddComponent<PrestigeViewController>();
+        prestige.detailsTotalDepartures = Label("detailsTotalDepartures", view.details);
+        prestige.detailsCurrentPrestigeBonus = Label("detailsCurrentPrestigeBonus", view.details);
+        prestige.detailsNextPrestigeBonus = Label("detailsNextPrestigeBonus", view.details);
+        prestige.detailsNextCherryBonus = Label("detailsNextCherryBonus", view.details);
+        prestige.detailsNextTotalBonus = Label("detailsNextTotalBonus", view.details);
+        prestige.detailsCherryLabel = Label("detailsCherryLabel", view.details);
+
+        view.automateDetails = Child("automateDetails", panel);
+        view.automationRateText = Label("automationRateText", view.automateDetails);
+        view.timeToCapText = Label("timeToCapText", view.automateDetails);
+        view.timeToCapLabel = Label("timeToCapLabel", view.automateDetails);
+
+        JobRestorationController restoration = view.restorationController = Child("restorationController", panel).AddComponent<JobRestorationController>();
+        view.mainContainer = Child("mainContainer", panel);
+        view.mainProgress = Child("mainProgress", view.mainContainer).AddComponent<ProgressBarView>();
+        restoration.detailsBrokenMask = Child("detailsBrokenMask", view.mainContainer);
+        restoration.detailsBrokenMaskCost = Label("detailsBrokenMaskCost", restoration.detailsBrokenMask);
+        restoration.workersContainer = Child("workersContainer", panel);
+        restoration.workersBrokenMask = Child("workersBrokenMask", restoration.workersContainer);
+        restoration.workersBrokenMaskCost = Label("workersBrokenMaskCost", restoration.workersBrokenMask);
+        view.switchButton = Child("switchButton", restoration.workersContainer);
+        view.jobPanelModeText = Label("jobPanelModeText", view.switchButton);
+        view.workersModule = Child("workersModule", restoration.workersContainer);
+        view.workersQuantityLabel = Label("workersQuantityLabel", view.workersModule);
+        view.addWorkerButton = WorkerButton("addWorkerButton", view.workersModule, "+");
+        view.removeWorkerButton = WorkerButton("removeWorkerButton", view.workersModule, "-");
+
         // The details arrow's refusal clips show its error text and hand back when they end.
-        view.detailsArrowView = Child("detailsArrowView", view.gameObject).AddComponent<DetailsArrowView>();
-        view.detailsArrowView.errorText = Child("errorText", view.detailsArrowView.gameObject).AddComponent<Text>();
+        view.detailsArrowView = Child("detailsArrowView", panel).AddComponent<DetailsArrowView>();
+        view.detailsArrowView.errorText = Label("errorText", view.detailsArrowView.gameObject);
         view.detailsArrowView.animator = Clips(view.detailsArrowView.gameObject, 2f, "OnAnimationComplete", view.detailsArrowView.errorText.gameObject, "Animate", "AnimateDark");
-        view.addWorkerButton = WorkerButton("addWorkerButton", view.gameObject);
-        view.removeWorkerButton = WorkerButton("removeWorkerButton", view.gameObject);
-        return view.gameObject;
+
+        view.jobAdView = Child("jobAdView", panel).AddComponent<JobAdView>();
+        view.jobAdView.signalButton = LabelledButton<JobAdSignalButton>("signalButton", view.jobAdView.gameObject);
+        return panel;
+    }
+
+    private static Text Label(string name, GameObject parent)
+    {
+        return Child(name, parent).AddComponent<Text>();
     }
 
     // An Animator on the view that its clips' event calls: each trigger plays a clip of the given length.
@@ -134,12 +184,13 @@ public static class Scenes
         return animator;
     }
 
-    private static GameObject WorkerButton(string name, GameObject parent)
+    private static GameObject WorkerButton(string name, GameObject parent, string label)
     {
         GameObject button = Child(name, parent);
         button.AddComponent<Image>();
         Child("border", button).AddComponent<Image>();
         Child("icon", button).AddComponent<Image>();
+        Child("text", button).AddComponent<Text>().text = label;
         return button;
     }
 }

@@ -17,7 +17,7 @@ public class PrestigeSettingsTests
     private const string PRESTIGE = "Main/productionPage/Prestige";
     private const string AD_BUTTON = "Main/productionPage/Speed Boost/jobAdView/signalButton";
     private const string SETTINGS = "Main/researchPage/settingsButton";
-    private const string TOGGLES = SETTINGS + "/popupPortal/settingsPopup/togglesContainer/";
+    private const string TOGGLES = "Main/popupPortal/settingsPopup/togglesContainer/";
 
     [Fact]
     public void PrestigeExplainsTheRequirementThenAsksTwiceAndRestartsFaster()
@@ -128,7 +128,7 @@ public class PrestigeSettingsTests
         game.Type("JobModuleUnlock Item1");
         game.Type("ItemAdd Worker 1");
         game.Wait(0.1f);
-        game.Tap(ORE, "JobPanelView.IncrementWorkers", ORE + "/addWorkerButton");
+        game.Tap(ORE, "JobPanelView.IncrementWorkers", ORE + "/workersContainer/workersModule/addWorkerButton");
         game.Tap(ORE, "JobPanelView.SwitchMode");
         game.Wait(0.1f);
         game.Type("ItemAdd Item1 -20");
@@ -169,7 +169,7 @@ public class PrestigeSettingsTests
         Assert.Equal("CREDITS", popup.headerText.text);
         Assert.Equal(new[] { "Game Direction", "Development", "Game Design", "Writing", "Additional Thanks", "Inspiration" },
             popup.creditsView.sectionsContainer.Cast<Transform>().Select(t => t.name));
-        game.Tap(SETTINGS + "/popupPortal/settingsPopup", "SettingsPopupView.OnGoBack");
+        game.Tap("Main/popupPortal/settingsPopup", "SettingsPopupView.OnGoBack");
         Assert.Equal("SETTINGS", popup.headerText.text);
 
         main = game.Restart();
@@ -297,8 +297,9 @@ public class PrestigeSettingsTests
         game.Type("JobModuleReveal Item1");
         game.Type("JobModuleUnlock Item1");
         game.Type("ItemAdd Item1 20");
+        game.Tap(ORE, "JobPanelView.ToggleDetails");
         game.Wait(0.1f);
-        game.Tap(ORE + "/upgradeOptions/upgradeRowsContainer/Item Capacity", "JobUpgradeRow.OnClick");
+        game.Tap(ORE + "/details/upgradeOptions/upgradeRowsContainer/Item Capacity", "JobUpgradeRow.OnClick");
         game.Type("JobUnlock Ad");
         game.Tap("Main/tabsView/Tab8", "ProductionTabView.SwitchToTab");
         game.Wait(0.1f);

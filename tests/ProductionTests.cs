@@ -10,7 +10,7 @@ public class ProductionTests
     private const string ORE = "Main/productionPage/Ore";
     private const string METAL = "Main/productionPage/Metal";
     private const string GEAR = "Main/productionPage/Gear";
-    private const string ROWS = ORE + "/upgradeOptions/upgradeRowsContainer/";
+    private const string ROWS = ORE + "/details/upgradeOptions/upgradeRowsContainer/";
     private const float FRAME = 1f / 30;
 
     [Fact]
@@ -117,7 +117,7 @@ public class ProductionTests
         game.Type("JobModuleReveal Item2");
         game.Type("ItemAdd Worker 3");
 
-        for (int i = 0; i < 3; i++) game.Tap(METAL, "JobPanelView.IncrementWorkers", METAL + "/addWorkerButton");
+        for (int i = 0; i < 3; i++) game.Tap(METAL, "JobPanelView.IncrementWorkers", METAL + "/workersContainer/workersModule/addWorkerButton");
         game.Wait(0.1f);
         Assert.Equal(2f, metal.job.Workers);
         Assert.Equal(1f, resources[ResourceType.Worker]);
@@ -125,13 +125,13 @@ public class ProductionTests
         Assert.Equal("2/2", metal.workersQuantityLabel.text);
         Assert.Equal("CANNOT ASSIGN WORKER - JOB WORKER CAP REACHED", metal.detailsArrowView.errorText.text);
 
-        game.Tap(METAL, "JobPanelView.DecrementWorkers", METAL + "/removeWorkerButton");
+        game.Tap(METAL, "JobPanelView.DecrementWorkers", METAL + "/workersContainer/workersModule/removeWorkerButton");
         game.Wait(0.1f);
         Assert.Equal(1f, metal.job.Workers);
         Assert.Equal("2/3", main.workerInventoryLabel.text);
         Assert.Equal("1/2", metal.workersQuantityLabel.text);
 
-        game.Tap(METAL, "JobPanelView.IncrementWorkers", METAL + "/addWorkerButton");
+        game.Tap(METAL, "JobPanelView.IncrementWorkers", METAL + "/workersContainer/workersModule/addWorkerButton");
         game.Tap(METAL, "JobPanelView.SwitchMode");
         game.Type("ItemAdd Item1 6");
         game.Wait(1f);
@@ -153,10 +153,10 @@ public class ProductionTests
         Assert.Equal(ore, resources[ResourceType.Item1]);
 
         game.Tap(METAL, "JobPanelView.SwitchMode");
-        game.Tap(METAL, "JobPanelView.DecrementWorkers", METAL + "/removeWorkerButton");
+        game.Tap(METAL, "JobPanelView.DecrementWorkers", METAL + "/workersContainer/workersModule/removeWorkerButton");
         Assert.Equal(0f, metal.job.Workers);
         Assert.Equal(3f, resources[ResourceType.Worker]);
-        Assert.True(Host.Find(METAL + "/removeWorkerButton").GetComponent<Animator>().GetBool("Shake"));
+        Assert.True(Host.Find(METAL + "/workersContainer/workersModule/removeWorkerButton").GetComponent<Animator>().GetBool("Shake"));
     }
 
     [Fact]
@@ -171,6 +171,7 @@ public class ProductionTests
 
         Assert.False(itemCap.gameObject.activeSelf);
         game.Type("JobModuleReveal Item1");
+        game.Tap(ORE, "JobPanelView.ToggleDetails");
         game.Wait(0.1f);
         Assert.True(itemCap.gameObject.activeSelf);
         Assert.Equal("2X Metal", itemCap.costText.text);
@@ -271,7 +272,7 @@ public class ProductionTests
         game.Type("JobModuleReveal Item2");
         game.Type("ItemAdd Worker 1");
         game.Type("ItemAdd Item1 20");
-        game.Tap(METAL, "JobPanelView.IncrementWorkers", METAL + "/addWorkerButton");
+        game.Tap(METAL, "JobPanelView.IncrementWorkers", METAL + "/workersContainer/workersModule/addWorkerButton");
         game.Tap(METAL, "JobPanelView.SwitchMode");
         game.Wait(0.1f);
         Assert.True(main.tabsView.gameObject.activeSelf);

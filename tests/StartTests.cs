@@ -86,7 +86,7 @@ public class StartTests
         Main main = game.Start();
         game.Type("ItemAdd Worker 1");
         game.Type("JobModuleUnlock Item1");
-        game.Tap(ORE, "JobPanelView.IncrementWorkers", ORE + "/addWorkerButton");
+        game.Tap(ORE, "JobPanelView.IncrementWorkers", ORE + "/workersContainer/workersModule/addWorkerButton");
         game.Tap(ORE, "JobPanelView.SwitchMode");
         Assert.Equal(1f, main.jobPanelDict[ResourceType.Item1].job.Workers);
         float ore = main.resourceCollection[ResourceType.Item1];

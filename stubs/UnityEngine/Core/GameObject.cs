@@ -60,7 +60,7 @@ namespace UnityEngine
         {
             foreach (var c in this.Descendants(true).SelectMany(g => g.components))
                 if (c is T t && !c.destroyed) return t;
-            return AddBlank<T>(this);
+            return default;
         }
 
         public T[] GetComponentsInChildren<T>() =>
