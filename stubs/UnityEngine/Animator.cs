@@ -54,7 +54,7 @@ namespace UnityEngine
             foreach (Animator animator in playing.ToArray())
             {
                 AnimationClip clip = animator.current;
-                if (animator.destroyed || !animator.enabled || !animator.gameObject.activeInHierarchy || clip == null)
+                if (animator.destroyed || !animator.enabled || !animator.gameObject.activeInHierarchy)
                 {
                     playing.Remove(animator);
                     animator.current = null;
