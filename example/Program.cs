@@ -162,17 +162,19 @@ public static class Device
     }
 
     // The display: every active Text that the device shows, under the part of the screen that holds it – the current
-    // page by its name, each other shown part (overlay, popup, menu) by its path.
+    // page by its name, each other shown part (overlay, popup, menu) by its path. The loading overlay, while it shows,
+    // covers all else.
     private static void Screen()
     {
         Main main = UnityEngine.Object.FindObjectOfType<Main>();
         NavMenuView navMenu = main != null ? main.navMenu : null;
+        bool loading = main != null && main.loadingOverlay.activeInHierarchy;
         foreach (Transform root in Host.FindAll<Transform>().Where(t => t.parent == null))
             foreach (Transform part in root)
             {
-                if (!part.gameObject.activeInHierarchy) continue;
+                if (!part.gameObject.activeInHierarchy || (loading && part.gameObject != main.loadingOverlay)) continue;
                 var texts = part.GetComponentsInChildren<Text>().Where(t => !string.IsNullOrEmpty(t.text)).ToList();
-                if (texts.Count == 0) continue;
+                if (texts.Count == 0 && !loading) continue;
                 bool page = navMenu != null && navMenu.pages != null && navMenu.pages[navMenu.currentPage].gameObject == part.gameObject;
                 Console.WriteLine("[" + (page ? navMenu.currentPage + " page" : root.name + "/" + part.name) + "]");
                 foreach (Text text in texts) Console.WriteLine(text.text);

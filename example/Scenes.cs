@@ -22,6 +22,11 @@ public static class Scenes
     {
         Main main = new GameObject("Main").AddComponent<Main>();
 
+        // The loading overlay covers the screen with its image and text.
+        main.loadingOverlay = Child("loadingOverlay", main.gameObject);
+        main.loadingOverlayImage = main.loadingOverlay.AddComponent<Image>();
+        main.loadingOverlayText = Label("loadingOverlayText", main.loadingOverlay);
+
         // Prefabs are assets, not live scene objects: they wait under an inactive holder.
         GameObject prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
@@ -161,8 +166,10 @@ public static class Scenes
         view.detailsArrowView.errorText = Label("errorText", view.detailsArrowView.gameObject);
         view.detailsArrowView.animator = Clips(view.detailsArrowView.gameObject, 2f, "OnAnimationComplete", view.detailsArrowView.errorText.gameObject, "Animate", "AnimateDark");
 
+        // Only the ad panel's mode shows the ad view.
         view.jobAdView = Child("jobAdView", panel).AddComponent<JobAdView>();
         view.jobAdView.signalButton = LabelledButton<JobAdSignalButton>("signalButton", view.jobAdView.gameObject);
+        view.jobAdView.gameObject.SetActive(false);
         return panel;
     }
 

@@ -164,6 +164,7 @@ public class PrestigeSettingsTests
         Assert.Equal("TURN ON", Label("AudioToggleSection"));
         Assert.Equal("TURN OFF", Label("DarkModeToggleSection"));
         AssertColours(main, new DarkModeUIColor());
+        Assert.False(main.jobPanelDict[ResourceType.Item1].jobAdView.gameObject.activeSelf);
 
         game.Tap(TOGGLES + "CreditsToggleSection/buttonView", "AbstractButtonView.OnClick");
         Assert.Equal("CREDITS", popup.headerText.text);
