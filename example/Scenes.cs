@@ -77,8 +77,8 @@ public static class Scenes
         navMenu.combatButton = NavButton("combatButton", navMenu.gameObject, "COMBAT");
 
         // The research page shows the settings button that Main initializes; the settings popup is hidden until
-        // that button shows it on the popup portal, and its credits show only in their container. Labelled buttons set their first text graphic; a research item shows and hides
-        // its history button's parent, not itself.
+        // that button shows it on the popup portal, and its credits show only in their container. Labelled buttons
+        // set their first text graphic; a research item shows and hides its history button's parent, not itself.
         ResearchController research = main.researchController = main.researchPage.AddComponent<ResearchController>();
         research.toggleButtonView = LabelledButton<CompletedResearchToggleButtonView>("toggleButtonView", research.gameObject);
         ResearchItemView researchItem = Child("researchItemPrefab", prefabs).AddComponent<ResearchItemView>();
