@@ -147,7 +147,7 @@ public static class Device
         {
             Debug.LogException(e.InnerException ?? e);
         }
-        catch (Exception e) when (e is FormatException || e is ArgumentException || e is OverflowException)
+        catch (Exception e) when (e is FormatException || e is ArgumentException || e is OverflowException || e is InvalidCastException)
         {
             Console.WriteLine("Bad argument '" + argument + "' for " + words[at] + ": " + e.Message);
         }

@@ -363,14 +363,14 @@ public class ProductionTests
         resources.UpdateResourceQuantity(ResourceType.Item1, 2);
         Assert.True(metal.CanAutomateJob(resources, 100f));
         Assert.True(metal.DoJob(100f, resources, ResourceType.None, null, true));
-        Assert.Equal(0f, resources[ResourceType.Item1], 4);
-        Assert.Equal(6f, resources[ResourceType.Item2], 4);
+        Assert.Equal(0.01f, resources[ResourceType.Item1], 4);
+        Assert.Equal(5.995f, resources[ResourceType.Item2], 4);
 
         resources.UpdateResourceQuantity(ResourceType.Item1, 1);
         Assert.False(metal.HasSufficientResource(1f, resources, metal.requirements[0]));
         Assert.False(metal.DoJob(1f, resources, ResourceType.None, null, true));
         Assert.False(metal.automationRequirementAvailable[metal.requirements[0]]);
-        Assert.Equal(6f, resources[ResourceType.Item2], 4);
+        Assert.Equal(5.995f, resources[ResourceType.Item2], 4);
 
         resources.UpdateResourceQuantity(ResourceType.Item1, 10);
         resources.UpdateResourceQuantity(ResourceType.Item2, 93.5f);
@@ -458,9 +458,14 @@ public class ProductionTests
         Assert.Equal(8f, resources[ResourceType.Item2]);
         Assert.Equal(30f, resources.GetLifetimeResourceQuantity(ResourceType.Item2));
         Assert.Equal(6f, resources.GetResourceCap(ResourceType.Item2));
+        resources.UpdateResourceQuantity(ResourceType.Item2, 1);
+        Assert.Equal(9f, resources[ResourceType.Item2]);
 
         resources.SetBaseResourceCap(ResourceType.Worker, 5);
         resources.allowUnboundedResources = false;
+        resources.SetBaseResourceCap(ResourceType.Item4, 5);
+        resources.LoadResourceData(ResourceType.Item4, 8, 8, 5);
+        Assert.Equal(8f, resources[ResourceType.Item4]);
         try
         {
             Main.assignedWorkers = 2;

@@ -123,6 +123,7 @@ public class StartTests
         game.Type("ItemAd Item1 5");
         game.Type("ItemAdd Itme1 5");
         game.Type("ItemAdd Item1 five");
+        game.Tap("Main/popupPortal", "PopupPortal.SetActivePopup", "Main");
         Assert.Equal(resources, ResourceQuantities(main));
     }
 

@@ -35,9 +35,9 @@ public class ResourceCollection : IEnumerable {
 	
 	// Initializes the state of the Collection based off save data
 	public void LoadResourceData(ResourceType resourceType, float quantity, float lifetimeQuantity, float resourceCap) {
+		UpdateResourceCap(resourceType, resourceCap);
 		SetResourceQuantity(resourceType, quantity);
 		SetLifetimeQuantity(resourceType, lifetimeQuantity);
-		UpdateResourceCap(resourceType, resourceCap);
 	}
 
 	public float this[ResourceType resourceType] => resources.ContainsKey(resourceType) ? resources[resourceType].Quantity : 0;
@@ -117,7 +117,7 @@ public class ResourceCollection : IEnumerable {
 			resources.Add(resourceType, new Resource(resourceType, allowUnboundedResources ? quantity : clampedQuantity));
 		}
 		else {
-			resources[resourceType].Quantity = clampedQuantity;
+			resources[resourceType].Quantity = allowUnboundedResources ? quantity : clampedQuantity;
 		}
 	}
 	

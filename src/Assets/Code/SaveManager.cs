@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using MonoBehaviours;
@@ -33,6 +35,7 @@ public static class SaveManager
 	[CanBeNull]
 	public static MainSaveState LoadListFromDisk() {
 		BinaryFormatter bf = new BinaryFormatter();
+		bf.Binder = new SaveStateBinder();
 		string saveDirectory = Application.persistentDataPath + "/";
 		try {
 			if (File.Exists(saveDirectory + fileName)) {
@@ -49,9 +52,10 @@ public static class SaveManager
 				}
 			}
 		}
-		catch {
+		catch (Exception e) {
 			try {
-				Debug.Log("Save file could not be found, checking for backup.");
+				Debug.Log(e);
+				Debug.Log("Save file could not be loaded, checking for backup.");
 				if (File.Exists(saveDirectory + backupFileName)) {
 					using (Stream stream = File.Open(saveDirectory + backupFileName, FileMode.Open)) {
 						MainSaveState saveState = (MainSaveState) bf.Deserialize(stream);
@@ -59,8 +63,9 @@ public static class SaveManager
 					}
 				}
 			}
-			catch {
-				Debug.Log("Save file could not be found, starting new game.");
+			catch (Exception backupException) {
+				Debug.Log(backupException);
+				Debug.Log("Backup save could not be loaded, starting new game.");
 			}
 		}
 		return null;
@@ -106,4 +111,28 @@ public static class SaveManager
     }
     return lastUpdatedFiles; 
   }
+
+	// Lets a save file name only the game's own types and the plain values and collections that hold them.
+	private sealed class SaveStateBinder : SerializationBinder {
+		public override Type BindToType(string assemblyName, string typeName) {
+			Type type = Type.GetType(typeName + ", " + assemblyName);
+			if (type == null || !IsSaveType(type)) {
+				throw new SerializationException("Unexpected type in save file: " + typeName);
+			}
+			return type;
+		}
+
+		private static bool IsSaveType(Type type) {
+			if (type.IsArray) {
+				return IsSaveType(type.GetElementType());
+			}
+			if (type.Assembly == typeof(MainSaveState).Assembly) {
+				return !type.IsGenericType;
+			}
+			if (type.IsGenericType) {
+				return type.Assembly == typeof(List<>).Assembly && type.Namespace == "System.Collections.Generic" && type.GetGenericArguments().All(IsSaveType);
+			}
+			return type.IsPrimitive || type == typeof(string) || type == typeof(DateTime);
+		}
+	}
 }

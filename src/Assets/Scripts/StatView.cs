@@ -52,7 +52,7 @@ public class StatView : MonoBehaviour {
 	public void UpdateValue(bool hidden, string statName, string statValue) {
 		var newValue = hidden ? "???" : statValue;
 		if (this.statValue.text != newValue) {
-			this.statName.text = statName;
+			this.statName.text = hidden ? "??????" : statName;
 			this.statValue.text = newValue;
 			AnimateStat();
 		}

@@ -164,10 +164,15 @@ namespace UnityEngine
             }
         }
 
-        // The game destroys GameObjects only.
+        // The game destroys GameObjects and the materials that it made (which hold nothing here).
         internal static void DestroyNow(Object obj)
         {
-            if (obj.destroyed || !(obj is GameObject gameObject)) return;
+            if (obj.destroyed) return;
+            if (!(obj is GameObject gameObject))
+            {
+                obj.destroyed = true;
+                return;
+            }
             var tree = gameObject.Descendants(false).ToList();
             foreach (var g in tree)
                 foreach (var component in g.components.ToArray())

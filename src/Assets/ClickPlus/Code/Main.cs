@@ -195,7 +195,7 @@ public class Main : MonoBehaviour
 
         if (pauseStatus && jobs != null)
         {
-            pausedDateTime = DateTime.Now;
+            pausedDateTime = DateTime.UtcNow;
 
             SaveState();
         }
@@ -213,7 +213,7 @@ public class Main : MonoBehaviour
     {
         if (!startupComplete) return;
 
-        pausedDateTime = DateTime.Now;
+        pausedDateTime = DateTime.UtcNow;
 
         SaveState();
     }
@@ -279,7 +279,7 @@ public class Main : MonoBehaviour
 
         StartCoroutine(CreateJobPanelsCoroutine());
 
-        if (!jobPanelCreationComplete) yield return new WaitForEndOfFrame();
+        while (!jobPanelCreationComplete) yield return new WaitForEndOfFrame();
 
         //revert to default page and tab
         currentBattleTab = BattleTab.Battle;
@@ -1042,10 +1042,10 @@ public class Main : MonoBehaviour
 
     private void UpdateJobsForPausedTime()
     {
-        DateTime unpausedTime = DateTime.Now;
-        TimeSpan timeSpanPaused = unpausedTime - pausedDateTime;
+        DateTime unpausedTime = DateTime.UtcNow;
+        TimeSpan timeSpanPaused = unpausedTime - pausedDateTime.ToUniversalTime();
 
-        float timePaused = (float) timeSpanPaused.TotalSeconds;
+        float timePaused = Mathf.Max(0, (float) timeSpanPaused.TotalSeconds);
 
         //deduct boost time
         float boostTime = Mathf.Min(timePaused, speedBoostTimer);
@@ -1102,7 +1102,7 @@ public class Main : MonoBehaviour
             if (iterationsWithNoUpdate >= jobs.Count) break;
         }
 
-        pausedDateTime = DateTime.Now;
+        pausedDateTime = DateTime.UtcNow;
     }
 
     public void ChangeHumControl(Job controllingJob, bool takeControl)

@@ -47,7 +47,7 @@ public class Title : MonoBehaviour
 
     // Slows in and dim halo color
     float haloAlpha = haloCurve.Evaluate(lightTimer * .01f * 3) * 0.03f;
-    Color haloOverlayColor = new Color(haloAlpha, haloColor.g, haloColor.b, haloAlpha);
+    Color haloOverlayColor = new Color(haloColor.r, haloColor.g, haloColor.b, haloAlpha);
 
     // Fade the halo to a transparent color as the image animation nears the end
     overlayColor = Color.Lerp(haloOverlayColor, new Color(0, 0, 0, 0), Mathf.Max(0, 1f - imageAlphaCurve.Evaluate(lightTimer * 1.2f)));
@@ -75,7 +75,7 @@ public class Title : MonoBehaviour
   {
     this.totalTaps += 1;
 
-    if (this.totalTaps >= TAPS_TO_SKIP)
+    if (this.totalTaps >= TAPS_TO_SKIP && !this.loading)
     {
       StartLoad();
     }

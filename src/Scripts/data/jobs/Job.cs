@@ -584,7 +584,7 @@ public class Job {
                 float reqCap = resourceCollection.GetResourceCap(requirement.Resource);
                 float estProductionFromReq = Mathf.Max(0, (requirement.Quantity * production)/reqCap);
                 if (estProductionFromReq > 1) {
-                    float mod = (1/estProductionFromReq);
+                    float mod = (1/estProductionFromReq) * 0.999f;
                     stutterModifier = mod < stutterModifier ? mod : stutterModifier;
                 }
             }

@@ -57,8 +57,8 @@ public class PrestigeViewController: MonoBehaviour {
     this.mainNextBonus.text = this.GetFormattedFactorText(nextTotalBonus);
     this.detailsTotalDepartures.text = (nextPrestigeLevel - 1).ToString();
     this.detailsCurrentPrestigeBonus.text = this.GetFormattedFactorText(currentTotalBonus);
-    this.detailsNextPrestigeBonus.text = this.GetFormattedFactorText(nextPrestigeBonus);
-    this.detailsNextCherryBonus.text = this.GetFormattedFactorText(nextCherryBonus);
+    this.detailsNextPrestigeBonus.text = this.GetFormattedBonusText(nextPrestigeBonus);
+    this.detailsNextCherryBonus.text = this.GetFormattedBonusText(nextCherryBonus);
     this.detailsNextTotalBonus.text = this.GetFormattedFactorText(nextTotalBonus);
     this.detailsCherryLabel.text = GetDetailsCherryLabel(currentCherries);
   }

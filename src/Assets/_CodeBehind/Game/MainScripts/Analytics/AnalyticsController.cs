@@ -229,6 +229,8 @@ public class AnalyticsController
 
     public static void LogAdStart()
     {
+        if (preventLogging) return;
+
         var adRequest = new AdRequest("rewarded", "unityads", string.Empty);
         
         Main.analog.Send(adRequest);
@@ -238,6 +240,8 @@ public class AnalyticsController
 
     public static void LogAdResponse(AdResponse.Status status)
     {
+        if (preventLogging) return;
+
         var adResponse = new AdResponse("rewarded", "unityads", status, string.Empty);
 
         Main.analog.Send(adResponse);
@@ -254,6 +258,8 @@ public class AnalyticsController
 
     public static void LogAppOpen()
     {
+        if (preventLogging) return;
+
         ApplicationOpen openEvent = new ApplicationOpen();
         Main.analog.Send(openEvent);
         Debug.Log("Logging Analog App Open");

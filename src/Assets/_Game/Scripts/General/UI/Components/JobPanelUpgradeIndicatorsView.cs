@@ -34,12 +34,14 @@ public class JobPanelUpgradeIndicatorsView : MonoBehaviour {
 
    public void UpdateView(Job job, ResourceCollection resourceCollection) {
       int currentVisible = 0;
+      bool visibilityChanged = false;
       for (int i = 0; i < job.GetTotalJobUpgrades(); ++i) {
          JobUpgradePanelIndicatorViewModel indicatorState = GetIndicatorViewState(job, resourceCollection, i);
+         visibilityChanged = visibilityChanged || indicatorViews[i].IsVisible() != indicatorState.isVisible;
          indicatorViews[i].UpdateView(indicatorState);
          currentVisible += indicatorState.isVisible ? 1 : 0;
       }
-      if (currentVisible != totalVisibleIndicators) {
+      if (visibilityChanged || currentVisible != totalVisibleIndicators) {
          RecalculateIndicatorPositions();
       }
    }

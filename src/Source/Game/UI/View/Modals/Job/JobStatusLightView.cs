@@ -52,6 +52,11 @@ public class JobStatusLightView : MonoBehaviour
         lightImage.material = mat;
     }
 
+    void OnDestroy()
+    {
+        if (rend != null) Destroy(rend.GetMaterial());
+    }
+
     public void UpdateView(bool success)
     {
         int nextStatus = CalculateNextLightStatus(success);
@@ -120,6 +125,7 @@ public class JobStatusLightView : MonoBehaviour
         lightStatus = 0;
         normalizedLightStatus = 0.0f;
         transitionTimer = null;
+        if (lightImage == null) return;
 
         var rend = lightImage.GetComponent<CanvasRenderer>();
         var mat = rend.GetMaterial();
