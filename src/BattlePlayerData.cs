@@ -67,12 +67,15 @@ public class BattlePlayerData : ScriptableObject {
 				continue;
 			}
 			
+			bool hasSkillType = false;
 			for (int j = 0; j < skillData.skillEffects.Count; j++) {
 				SkillEffectData skillEffect = skillData.skillEffects[j];
 				if (skillEffect.baseSkill.type == skillType) {
+					hasSkillType = true;
 					break;
 				}
-				
+			}
+			if (!hasSkillType) {
 				cooldownPercentTotal += (ratingDurationMax * skillData.castingTime) / (skillData.castingTime + skillData.cooldownTime);
 			}
 		}

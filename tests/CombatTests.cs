@@ -282,7 +282,10 @@ public class CombatTests
 
         game.Type("ResetCombat");
         game.Wait(0.1f);
-        Assert.True(battle.BattleComplete);
+        Assert.False(battle.BattleComplete);
+        Assert.Equal(battle.GetOpponent().Health.max, battle.GetOpponent().Health.current);
+        game.Type("SkipCombat");
+        game.Wait(1.2f);
         StartBattle(game);
         battle = main.battleController.GetCurrentBattle();
         Assert.False(battle.BattleComplete);
@@ -353,6 +356,16 @@ public class CombatTests
         Assert.Equal((4, false, 0f), (fired, pierce.ReadyToUse, pierce.Ammo.current));
         Assert.Equal(4f, pierce.GetSpentAmmoResource().quantity);
         Assert.Equal(4f, pierce.GetStartingAmmoResource().quantity);
+
+        Assert.False(new BattlePlayer(10, 0, 0, 0, new BattleSkill[1], () => null).UseSkill(0));
+    }
+
+    [Fact]
+    public void RatingsCountTheCastingTimeOfEachSkillWithoutTheTypeOnce()
+    {
+        LoadData();
+        var data = new BattlePlayerData { skillData = new PlayerSkillData { startingSkills = new[] { ReferenceDataManager.GetSkillData("Fireball"), ReferenceDataManager.GetSkillData("Mend") } } };
+        Assert.Equal(60f * 6 / 4 / (60 + 60f * 2 / 5), data.GetHealRating(), 4);
     }
 
     [Fact]
@@ -375,6 +388,18 @@ public class CombatTests
 
         pool.DebitUnusedAmmoResources(resources, new System.Collections.Generic.List<ItemWithQuantity> { new ItemWithQuantity(ResourceType.Item5, 2) });
         Assert.Equal(6f, resources[ResourceType.Item5]);
+
+        SkillData strike = ReferenceDataManager.GetSkillData("Strike");
+        try
+        {
+            (strike.ammo, strike.ammoResource, strike.ammoCostPerUse) = (10, ResourceType.Item5, 2);
+            resources.UpdateResourceQuantity(ResourceType.Item5, 14, true);
+            Assert.Equal(new[] { 5f, 3f }, new BattlePlayerAmmoPool(player, resources, false).AmmoPerSkill.Take(2));
+        }
+        finally
+        {
+            (strike.ammo, strike.ammoResource, strike.ammoCostPerUse) = (0, ResourceType.None, 0);
+        }
     }
 
     [Fact]

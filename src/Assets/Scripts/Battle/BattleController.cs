@@ -12,6 +12,8 @@ namespace Game.Battle
 
         private QueuedBattleOpponent queuedOpponent;
 
+        private QueuedBattleOpponent currentOpponent;
+
         public BattleController(Action<BattleResult, BattlePlayerAmmoPool> onBattleComplete, Func<string, PlayerStageProgressItem> getStageProgress)
         {
             this.onBattleComplete = onBattleComplete;
@@ -25,6 +27,7 @@ namespace Game.Battle
                 ChooseNextOpponent(stageReference);
             }
 
+            currentOpponent = queuedOpponent;
             BattlePlayerAmmoPool battlePlayerAmmoPool = new BattlePlayerAmmoPool(player, resourceCollection, true);
             currentBattle = new Battle(player, queuedOpponent.Data, stageReference, OnBattleComplete, queuedOpponent.IsBoss, battlePlayerAmmoPool);
         }
@@ -49,7 +52,7 @@ namespace Game.Battle
 
         public void ResetBattle(Player player)
         {
-            currentBattle.ResetBattle(player, queuedOpponent.Data);
+            currentBattle.ResetBattle(player, currentOpponent.Data);
         }
 
         public void ForfeitBattle()

@@ -91,7 +91,7 @@ public class BattleFillTimer : MonoBehaviour
       {
         get
         {
-          float animationPercent = this.time / this.duration;
+          float animationPercent = Mathf.Clamp01(this.time / this.duration);
           return (startingValue + (-1 * (startingValue - endingValue) * animationPercent));
         }
       }
@@ -159,6 +159,7 @@ public class BattleFillTimer : MonoBehaviour
     {
       this.fillTransition = null;
       this.fillPercent = 0f;
+      if (this.image == null) return;
       this.image.material.SetFloat("_CompletionPercentage", this.fillPercent);
     }
 

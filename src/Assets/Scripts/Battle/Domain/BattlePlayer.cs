@@ -102,7 +102,7 @@ namespace Game.Battle
 
         protected bool IsSkillReady(BattleSkill skill)
         {
-            return skill.ReadyToUse;
+            return skill != null && skill.ReadyToUse;
         }
 
         protected void UseSkill(BattleSkill skill)

@@ -85,6 +85,7 @@ namespace Game.Battle
         public void SetMax(float max)
         {
             this.max = max;
+            RegenerateStatus(current);
         }
 
         public void SetStartingMax(float startingMax)

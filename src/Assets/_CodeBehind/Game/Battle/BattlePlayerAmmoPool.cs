@@ -84,7 +84,7 @@ namespace Game.Battle
                     {
                         var skillData = skills[skillIndices[i]].SkillData;
                         var perSkillAvailable = Mathf.Floor(Mathf.Floor(ammoTotal / entry.Value.Count) / skillData.ammoCostPerUse);
-                        uses = Mathf.Min(perSkillAvailable, skillData.ammo * skillData.ammoCostPerUse);
+                        uses = Mathf.Min(perSkillAvailable, skillData.ammo);
                     }
                     else
                     {

@@ -62,7 +62,7 @@ public class BattleLoadoutSkillSlotView : MonoBehaviour
     SetAmmoResource(skill);
     SetAmmoQuantity(skill, 0f);
 
-    SetLockedStatus(locked);
+    SetLockedStatus(!locked);
     SetStarVisibility(skill);
   }
 

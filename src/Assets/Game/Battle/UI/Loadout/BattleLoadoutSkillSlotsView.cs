@@ -64,7 +64,7 @@ public class BattleLoadoutSkillSlotsView : BattleSkillsCollectionView<BattleLoad
 
     SetSelectedSlotText(selectedSlotIndex);
 
-    OnSelectSkill(0);
+    OnSelectSkill(selectedSlotIndex);
   }
 
   public void UpdateView(Game.Battle.Player player, ResourceCollection resourceCollection, int selectedSlotIndex)

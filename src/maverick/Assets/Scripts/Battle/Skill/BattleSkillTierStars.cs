@@ -76,7 +76,7 @@ public class BattleSkillTierStars : MonoBehaviour {
   }
 
   private float GetStarOffset(float starSize, Rect containerRect) {
-    return (containerRect.width - (starSize * totalStars)) / (totalStars - 1);
+    return totalStars > 1 ? (containerRect.width - (starSize * totalStars)) / (totalStars - 1) : 0;
   }
 
   private Sprite GetSpriteForStar(SkillTierStarSprites starSprites, int starNumber, int filledStars) {
