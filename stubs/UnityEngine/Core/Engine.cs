@@ -164,15 +164,10 @@ namespace UnityEngine
             }
         }
 
-        // The game destroys GameObjects and the materials that it made (which hold nothing here).
+        // The game destroys GameObjects, and the materials that it made, which hold nothing here to end.
         internal static void DestroyNow(Object obj)
         {
-            if (obj.destroyed) return;
-            if (!(obj is GameObject gameObject))
-            {
-                obj.destroyed = true;
-                return;
-            }
+            if (obj.destroyed || !(obj is GameObject gameObject)) return;
             var tree = gameObject.Descendants(false).ToList();
             foreach (var g in tree)
                 foreach (var component in g.components.ToArray())
