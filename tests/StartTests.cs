@@ -101,7 +101,7 @@ public class StartTests
         ore = main.resourceCollection[ResourceType.Item1];
         game.Quit();
 
-        MainSaveState save = SaveManager.LoadListFromDisk();
+        MainSaveState save = SaveManager.LoadFromDisk();
         save.pausedDateTime = save.pausedDateTime.AddSeconds(-20);
         SaveManager.SaveToDisk(save);
         main = game.Restart();

@@ -77,13 +77,11 @@ public class AverageBuffer {
 		float average = GetAverage();
 		if (average < 0) {
 			timeLabel = "To Zero:";
-			float resultAsS = Math.Abs(amount / average) / 60;
-			return resultAsS;
+			return Math.Abs(amount / average) / 60;
 		} 
 
 		timeLabel = "To Cap:";
-		float result = (amountToCap / average) / 60;
-		return result;
+		return (amountToCap / average) / 60;
 	}
 
 	private class AverageBufferEntry {

@@ -148,7 +148,7 @@ public class Main : MonoBehaviour
     private void Awake()
     {
         //toggles canvas scaling based on aspect ratio - prevents weird layout stretching on wide screens
-        float screenAspect = (float) Screen.width / (float) Screen.height;
+        float screenAspect = (float) Screen.width / Screen.height;
 
         if (screenAspect > 0.7f)
         {
@@ -260,7 +260,7 @@ public class Main : MonoBehaviour
 
         yield return new WaitForEndOfFrame();
 
-        MainSaveState mainSaveState = SaveManager.LoadListFromDisk();
+        MainSaveState mainSaveState = SaveManager.LoadFromDisk();
 
         yield return new WaitForEndOfFrame();
         LoadState(mainSaveState);
@@ -342,13 +342,13 @@ public class Main : MonoBehaviour
         yield return new WaitForEndOfFrame();
 
         //add logs
-        List<string> logs = logController.CheckForNewLogs(resourceCollection);
+        logController.CheckForNewLogs(resourceCollection);
         yield return new WaitForEndOfFrame();
         logView.AddLogs(logController.GetSortedLogs());
         logView.StopLogAnims();
         yield return new WaitForEndOfFrame();
 
-        //check jobs for auto Hummingbirds
+        //pick one automated job per tab to hum
         foreach (List<JobPanelView> panelSet in pageJobPanels.Values)
         for (int j = 0; j < panelSet.Count; j++)
         {
@@ -398,8 +398,6 @@ public class Main : MonoBehaviour
 
         battleController.Update(battlePause ? 0f : Time.deltaTime);
 
-        float boost = SpeedBoostEnabled ? SPEED_BOOST_FACTOR : 1;
-
         //handle jobs
         float runSpeed = Time.deltaTime * GLOBAL_GAME_SPEED_MODIFIER * runtimeSpeedModifier *
                          GetTotalSpeedBoostMultiplier();
@@ -422,7 +420,7 @@ public class Main : MonoBehaviour
         }
 
         //check for tabs with decreasing production
-        var tabsWithLessProtection = new List<ProductionTab>();
+        var tabsWithDecreasingProduction = new List<ProductionTab>();
         //update job trend
         for (int i = 0; i < jobs.Count; i++)
         {
@@ -443,8 +441,8 @@ public class Main : MonoBehaviour
             job.lastUpdateValue = currentResourceAmount;
 
             if (job.jobTrend == JobTrend.Decreasing)
-                if (!tabsWithLessProtection.Contains(job.productionTab))
-                    tabsWithLessProtection.Add(job.productionTab);
+                if (!tabsWithDecreasingProduction.Contains(job.productionTab))
+                    tabsWithDecreasingProduction.Add(job.productionTab);
         }
 
 
@@ -522,7 +520,7 @@ public class Main : MonoBehaviour
             LogController.GetInstance().LogNotificationSuppression = false;
         }
 
-        tabsView.UpdateTabAlerts(tabsWithLessProtection);
+        tabsView.UpdateTabAlerts(tabsWithDecreasingProduction);
 
         if (speedBoostTimer > 0) speedBoostTimer -= (Time.deltaTime * runtimeSpeedModifier);
         if (speedBoostRechargeTimer > 0) speedBoostRechargeTimer -= (Time.deltaTime * runtimeSpeedModifier);
@@ -565,9 +563,9 @@ public class Main : MonoBehaviour
         if (Application.isEditor)
             if (Input.GetKeyDown(KeyCode.F5))
             {
-                string emailString = "screenshot_" + DateTime.UtcNow.ToFileTime() + ".png";
-                Debug.Log("Creating Screenshot: " + emailString);
-                Application.CaptureScreenshot(emailString);
+                string screenshotFileName = "screenshot_" + DateTime.UtcNow.ToFileTime() + ".png";
+                Debug.Log("Creating Screenshot: " + screenshotFileName);
+                Application.CaptureScreenshot(screenshotFileName);
             }
     }
 
@@ -878,10 +876,10 @@ public class Main : MonoBehaviour
     {
         for (int i = 0; i < eventUnlocks.Count; i++)
         {
-            EventUnlock topic = eventUnlocks[i];
-            if (topic.IsAvailable(resourceCollection))
+            EventUnlock eventUnlock = eventUnlocks[i];
+            if (eventUnlock.IsAvailable(resourceCollection))
             {
-                topic.Upgrade(resourceCollection);
+                eventUnlock.Upgrade(resourceCollection);
             }
         }
     }
@@ -1505,7 +1503,7 @@ public class Main : MonoBehaviour
     public void ResetCombat()
     {
         ReferenceDataManager.RefreshBattlePlayerData();
-        var saveGame = SaveManager.LoadListFromDisk();
+        var saveGame = SaveManager.LoadFromDisk();
         this.player = new Player(ReferenceDataManager.GetBattlePlayerData(), ReferenceDataManager.GetAllBattleStageData(),
             saveGame);
         battleController.ResetBattle(this.player);

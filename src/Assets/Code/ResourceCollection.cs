@@ -34,8 +34,8 @@ public class ResourceCollection : IEnumerable {
 	}
 	
 	// Initializes the state of the Collection based off save data
-	public void LoadResourceData(ResourceType resourceType, float quantity, float lifetimeQuantity, float resourceCap) {
-		UpdateResourceCap(resourceType, resourceCap);
+	public void LoadResourceData(ResourceType resourceType, float quantity, float lifetimeQuantity, float capIncreases) {
+		UpdateResourceCap(resourceType, capIncreases);
 		SetResourceQuantity(resourceType, quantity);
 		SetLifetimeQuantity(resourceType, lifetimeQuantity);
 	}
@@ -163,8 +163,7 @@ public class ResourceCollection : IEnumerable {
 		public object Current{
 			get { 
 				Resource resource = collectionEnumerator.Current as Resource; 
-				KeyValuePair<ResourceType, float> result = new KeyValuePair<ResourceType, float>(resource.Type, resource.Quantity);
-				return result;
+				return new KeyValuePair<ResourceType, float>(resource.Type, resource.Quantity);
 			}
 		}
 		

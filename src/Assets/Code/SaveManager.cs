@@ -33,22 +33,20 @@ public static class SaveManager
 	}
 
 	[CanBeNull]
-	public static MainSaveState LoadListFromDisk() {
+	public static MainSaveState LoadFromDisk() {
 		BinaryFormatter bf = new BinaryFormatter();
 		bf.Binder = new SaveStateBinder();
 		string saveDirectory = Application.persistentDataPath + "/";
 		try {
 			if (File.Exists(saveDirectory + fileName)) {
 				using (Stream stream = File.Open(saveDirectory + fileName, FileMode.Open)) {
-					MainSaveState saveState = (MainSaveState) bf.Deserialize(stream);
-					return saveState;
+					return (MainSaveState) bf.Deserialize(stream);
 				}
 			}
 			Debug.Log("Save file could not be found, checking for backup.");
 			if (File.Exists(saveDirectory + backupFileName)) {
 				using (Stream stream = File.Open(saveDirectory + backupFileName, FileMode.Open)) {
-					MainSaveState saveState = (MainSaveState) bf.Deserialize(stream);
-					return saveState;
+					return (MainSaveState) bf.Deserialize(stream);
 				}
 			}
 		}
@@ -58,8 +56,7 @@ public static class SaveManager
 				Debug.Log("Save file could not be loaded, checking for backup.");
 				if (File.Exists(saveDirectory + backupFileName)) {
 					using (Stream stream = File.Open(saveDirectory + backupFileName, FileMode.Open)) {
-						MainSaveState saveState = (MainSaveState) bf.Deserialize(stream);
-						return saveState;
+						return (MainSaveState) bf.Deserialize(stream);
 					}
 				}
 			}

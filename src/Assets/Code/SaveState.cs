@@ -107,9 +107,9 @@ public class MainSaveState {
 				}
 			}
 			for (int j = 0; j < jobSaveData.jobModuleStateSave.Count; j++) {
-				JobSaveData.JobModuleStateSave jobModuleLoadTool = jobSaveData.jobModuleStateSave[j];
-				JobModuleState jobModuleState = job.jobModuleStates[jobModuleLoadTool.module];
-				jobModuleState.unlocked = jobModuleLoadTool.unlocked;
+				JobSaveData.JobModuleStateSave moduleStateSave = jobSaveData.jobModuleStateSave[j];
+				JobModuleState jobModuleState = job.jobModuleStates[moduleStateSave.module];
+				jobModuleState.unlocked = moduleStateSave.unlocked;
 			}
 			job.RegenerateStatsViewModel(resourceCollection);
 		}

@@ -48,9 +48,9 @@ public class ResearchController : MonoBehaviour {
 			researchItemView.Initialize(researchTopic, attemptResearch, DisplayResearchHistory, isResearchAvailable);
 			researchItems.Add(researchItemView);
 
-			var visibilityFlag = (researchItemView.researchTopic.IsComplete() && completedResearchHidden) || !researchTopic.unlocked;
+			var hidden = (researchItemView.researchTopic.IsComplete() && completedResearchHidden) || !researchTopic.unlocked;
 			
-			if (visibilityFlag) {
+			if (hidden) {
 				go.SetActive(false);
 			} else {
 				visibleResearchItems++;
@@ -80,17 +80,17 @@ public class ResearchController : MonoBehaviour {
 		for(int i = 0; i < researchItems.Count; i++) {
 			var researchItemView = researchItems[i];
 
-			var visibilityFlag = (researchItemView.researchTopic.IsComplete() && completedResearchHidden) || !researchItemView.researchTopic.unlocked;
+			var hidden = (researchItemView.researchTopic.IsComplete() && completedResearchHidden) || !researchItemView.researchTopic.unlocked;
 
-			if (!visibilityFlag) {
+			if (!hidden) {
 				researchItemView.gameObject.SetActive(true);
 				newVisibleItems++;
 			}
 
-			if (visibilityFlag && researchItemView.gameObject.activeSelf) {
+			if (hidden && researchItemView.gameObject.activeSelf) {
 				researchItemView.gameObject.SetActive(false);
 			}
-			else if (!visibilityFlag && !researchItemView.gameObject.activeSelf) {
+			else if (!hidden && !researchItemView.gameObject.activeSelf) {
 				researchItemView.gameObject.SetActive(true);
 			}
 

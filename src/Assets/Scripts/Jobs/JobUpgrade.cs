@@ -79,8 +79,6 @@ public class JobUpgrade
 					{
 						Job job = jobsByResource[targetJob];
 						string upgradeName = job.GetUpgradeName(targetJobUpgradeSlot);
-
-						string targetResource = ReferenceDataManager.GetNameForItem(job.reward.Resource);
 						return upgradeName + " Upgrade";
 					}
 					else

@@ -108,7 +108,7 @@ public class PrestigeViewController: MonoBehaviour {
   }
 
   public bool IsPrestigeConfirmed() {
-    return prestigeTaps >= 3;
+    return prestigeTaps >= TAPS_TO_PRESTIGE;
   }
 
   public string GetButtonMessage() {

@@ -155,8 +155,7 @@ public class ProductionTabsView: MonoBehaviour {
   }
 
   private void UpdateSceneForTabReveal() {
-    var tabRequired = IsTabDisplayRequired;
-    productionPage.SetAnchoredPositionY(tabRequired ? -60 : 30);
+    productionPage.SetAnchoredPositionY(IsTabDisplayRequired ? -60 : 30);
   }
 
   private void UpdateTabImages(ProductionTab openTab) {

@@ -205,8 +205,7 @@ public class ProgressBarView: MonoBehaviour {
 
     shaderAnimTimer -= Time.deltaTime;
     if(this.time < fillAnimationTime) {
-      float deltaTime = Time.deltaTime;
-      this.time += deltaTime;
+      this.time += Time.deltaTime;
       float percentDone = this.time / this.fillAnimationTime;
       float currentPercent = Mathf.Lerp(this.lastFillPercent, this.fillPercent, percentDone);
       if(fillImage.transform.localScale.x != currentPercent && !float.IsNaN(currentPercent)) {    

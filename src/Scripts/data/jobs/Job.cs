@@ -60,7 +60,7 @@ public class Job {
     // stats
     public AverageBuffer productionAverage;
     public JobStatsViewModel statsViewModel;
-    public Dictionary<JobStatType, bool> statVisibility = new Dictionary<JobStatType, bool> {};
+    public Dictionary<JobStatType, bool> statHidden = new Dictionary<JobStatType, bool> {};
     public Dictionary<JobRequirement, bool> automationRequirementAvailable = new Dictionary<JobRequirement, bool> {};
     public Dictionary<JobRequirement, bool> manualRequirementAvailable = new Dictionary<JobRequirement, bool> {};
 
@@ -149,14 +149,14 @@ public class Job {
 
     public void RefreshStatVisbility(ResourceCollection resourceCollection) {
         bool lifetimeMaxIsZero = !(resourceCollection.GetLifetimeResourceQuantity(reward.Resource) > 0);
-        statVisibility[JobStatType.ItemCap] = false;
-        statVisibility[JobStatType.ProductionTime] = lifetimeMaxIsZero;
-        statVisibility[JobStatType.ProductionVolume] = lifetimeMaxIsZero;
-        statVisibility[JobStatType.WorkerCap] = !(jobModuleStates[JobUnlockModule.Workers].unlocked && workersRevealed);
-        statVisibility[JobStatType.AutomationRate] = !(jobModuleStates[JobUnlockModule.Workers].unlocked && workersRevealed);
-        statVisibility[JobStatType.WorkerEfficiency] = !(jobModuleStates[JobUnlockModule.Workers].unlocked && workersRevealed);
-        statVisibility[JobStatType.BoostEffect] = !(boostUnlocked);
-        statVisibility[JobStatType.BoostDifficulty] = !(boostUnlocked);
+        statHidden[JobStatType.ItemCap] = false;
+        statHidden[JobStatType.ProductionTime] = lifetimeMaxIsZero;
+        statHidden[JobStatType.ProductionVolume] = lifetimeMaxIsZero;
+        statHidden[JobStatType.WorkerCap] = !(jobModuleStates[JobUnlockModule.Workers].unlocked && workersRevealed);
+        statHidden[JobStatType.AutomationRate] = !(jobModuleStates[JobUnlockModule.Workers].unlocked && workersRevealed);
+        statHidden[JobStatType.WorkerEfficiency] = !(jobModuleStates[JobUnlockModule.Workers].unlocked && workersRevealed);
+        statHidden[JobStatType.BoostEffect] = !(boostUnlocked);
+        statHidden[JobStatType.BoostDifficulty] = !(boostUnlocked);
     }
 
     public void RegenerateStatsViewModel(ResourceCollection resourceCollection) {
@@ -401,8 +401,7 @@ public class Job {
 	// JOB ACTIONS
 
 	public float GetProgress() {
-		float progress = time/GetProductionRate();
-		return progress;
+		return time/GetProductionRate();
 	}
 
     public float GetItemCap(ResourceCollection resourceCollection) {
@@ -609,7 +608,7 @@ public class Job {
 
 		// manual jobs
 		if (jobIntent == reward.Resource) {
-			manualJobStart = manualJobStart || true;
+			manualJobStart = true;
 		}
 		if (!jobStarted && mode == JobPanelMode.Manual && !manualJobStart) {
 			return false;

@@ -41,8 +41,8 @@ public class ResearchTopic {
             }
             
             if (tier.logMessage != String.Empty) {
-                string reference = LogController.GetLogReference("Research", this.reference.ToString(), currentTier);
-                LogController.GetInstance().AddLogMessage(tier.logMessage, reference);
+                string logReference = LogController.GetLogReference("Research", this.reference.ToString(), currentTier);
+                LogController.GetInstance().AddLogMessage(tier.logMessage, logReference);
             }
 
             currentTier++;
@@ -81,8 +81,8 @@ public class ResearchTopic {
             ResearchTopicTier tier = tiers[i];
             if (tier != null) {
                 if (tier.logMessage != String.Empty) {
-                    string reference = LogController.GetLogReference("Research", this.reference.ToString(), i);
-                    LogController.GetInstance().AddLogMessage(tier.logMessage, reference);
+                    string logReference = LogController.GetLogReference("Research", this.reference.ToString(), i);
+                    LogController.GetInstance().AddLogMessage(tier.logMessage, logReference);
                 }
                 for (int j = 0; j < tier.unlocks.Count; j++) {
                     tier.unlocks[j].ApplyUnlock();

@@ -3,14 +3,14 @@ using UnityEngine;
 using MonoBehaviours;
 
 public class Resource {
-    private ResourceType name;
+    private ResourceType type;
     private float quantity;
     private string displayName;
     
 
-    public Resource(ResourceType name, float quantity = 0) {
-        this.name = name;
-        this.displayName = ReferenceDataManager.GetNameForItem(name);
+    public Resource(ResourceType type, float quantity = 0) {
+        this.type = type;
+        this.displayName = ReferenceDataManager.GetNameForItem(type);
         this.quantity = quantity;
     }
 
@@ -19,7 +19,7 @@ public class Resource {
     }
 
     public ResourceType Type {
-        get { return name; }
+        get { return type; }
     }
 
     public float Quantity {

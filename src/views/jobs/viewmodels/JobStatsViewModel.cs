@@ -15,39 +15,39 @@ public class JobStatsViewModel {
 	public JobStatsViewModel(Job job, ResourceCollection resourceCollection) {
 		statsViewModels = new List<JobStatViewModel>();
 		statsViewModels.Add(new JobStatViewModel(
-			job.statVisibility,
+			job.statHidden,
 			JobStatType.ItemCap,
 			job.GetItemCap(resourceCollection).ToString(),
 			column: 0
 		));
 		statsViewModels.Add(new JobStatViewModel(
-			job.statVisibility,
+			job.statHidden,
 			JobStatType.ProductionTime,
 			Math.Round(job.GetBaseProductionRate(), 2) + "s",
 			column: 0
 		));
 		statsViewModels.Add(new JobStatViewModel(
-			job.statVisibility,
+			job.statHidden,
 			JobStatType.ProductionVolume,
 			job.GetProductionOutput().ToString(),
 			column: 0
 		));
 		statsViewModels.Add(new JobStatViewModel(
-			job.statVisibility,
+			job.statHidden,
 			JobStatType.WorkerCap,
 			job.GetWorkerCap().ToString(),
 			column: 1,
 			disabled: !job.hasWorkers
 		));
 		statsViewModels.Add(new JobStatViewModel(
-			job.statVisibility,
+			job.statHidden,
 			JobStatType.AutomationRate,
 			Math.Round(job.GetAutomationProductionModifier(), 2) + "/s",
 			column: 1,
 			disabled: !job.hasWorkers
 		));
 		statsViewModels.Add(new JobStatViewModel(
-			job.statVisibility,
+			job.statHidden,
 			JobStatType.WorkerEfficiency,
 			Math.Round(job.GetWorkerEfficiency() * 100, 2) + "%",
 			column: 1,
@@ -57,14 +57,14 @@ public class JobStatsViewModel {
 			? Math.Round(job.GetBoostEffect() * 100, 2) + "%"
 			: Math.Round(job.GetBoostEffect(), 2) + "x";
 		statsViewModels.Add(new JobStatViewModel(
-			job.statVisibility,
+			job.statHidden,
 			JobStatType.BoostEffect,
 			boostEffect,
 			2,
 			disabled: job.boostData.type == JobBoostType.None
 		));
 		statsViewModels.Add(new JobStatViewModel(
-			job.statVisibility,
+			job.statHidden,
 			JobStatType.BoostDifficulty,
 			Math.Round(job.GetBoostIndicator()[1] * 100, 2) + "%",
 			column: 2,
@@ -92,12 +92,12 @@ public class JobStatsViewModel {
 		public bool hidden;
 		public bool disabled;
 
-		public JobStatViewModel(Dictionary<JobStatType, bool> statVisibility, JobStatType statType, string statValue, int column, bool disabled = false) {
+		public JobStatViewModel(Dictionary<JobStatType, bool> statHidden, JobStatType statType, string statValue, int column, bool disabled = false) {
 			this.statType = statType;
 			this.statName = JobStatName.GetName(statType);
 			this.statValue = statValue;
 			this.column = column;
-			this.hidden = statVisibility[statType];
+			this.hidden = statHidden[statType];
 			this.disabled = disabled;
 		}
 	}

@@ -42,8 +42,7 @@ public struct JobUpgradeViewModel {
 			case JobUpgradeType.HybridProduction:
 				return (workersRevealed) ? Math.Round(increment, 2) + "s & " + Math.Round(1 / increment, 2) + "/s" : Math.Round(increment, 2) + "s";
 			case JobUpgradeType.AutomationProduction:
-				double o = Math.Round(1 / increment, 2);
-				return "" + o;
+				return "" + Math.Round(1 / increment, 2);
 			default:
 				return "" + Math.Round(increment, 2);
 		}

@@ -32,8 +32,7 @@ public class HistoryPopupView : MonoBehaviour
         transform.SetParent(popupPortal.transform, true);
         gameObject.SetActive(true);
 
-        Image bgImage = popupPortal.GetComponent<Image>();
-        bgImage.enabled = true;
+        popupPortal.GetComponent<Image>().enabled = true;
 
         CreateLines(lines);
 
@@ -66,7 +65,7 @@ public class HistoryPopupView : MonoBehaviour
 
             GameObject lineAbove = lineIndex > 0 ? storedLines[lineIndex - 1] : null;
             RectTransform lineAboveTransform;
-            RectTransform transform = go.transform as RectTransform;
+            RectTransform lineTransform = go.transform as RectTransform;
 
             if (lineAbove != null)
             {
@@ -74,13 +73,13 @@ public class HistoryPopupView : MonoBehaviour
             }
             else
             {
-                lineAboveTransform = transform;
+                lineAboveTransform = lineTransform;
             }
 
             var previousLinePosition = lineAbove == null ? 0f : lineAboveTransform.anchoredPosition.y;
             var lineHeight = lineAbove == null ? 0f : lineAboveTransform.rect.height;
 
-            transform.anchoredPosition = new Vector2(transform.anchoredPosition.x, previousLinePosition - lineHeight - 20f);
+            lineTransform.anchoredPosition = new Vector2(lineTransform.anchoredPosition.x, previousLinePosition - lineHeight - 20f);
 
             contentSizeFitter.SetLayoutVertical();
 

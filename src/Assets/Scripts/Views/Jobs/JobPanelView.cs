@@ -85,8 +85,8 @@ public class JobPanelView : MonoBehaviour
     private float prevWorkerQuantity;
     private float prevWorkerCap;
 
-    // Fire threshold
-    private const float fireThreshold = 0.01f;
+    // Sounds
+    private const float PANEL_SOUND_PITCH_VARIANCE = 0.01f;
 
     /*
         Simplified Job Panel Mode State
@@ -260,10 +260,8 @@ public class JobPanelView : MonoBehaviour
             JobDetailsRequirementView requirementProgressView = requirementProgressGO.GetComponent<JobDetailsRequirementView>();
             requirementProgresses.Add(requirement.Resource, requirementProgressView);
 
-            float requirementQty = requirement.Quantity;
-
             // Requirement progress initialize       
-            requirementProgressView.Initialize(ReferenceDataManager.GetNameForItem(requirement.Resource), requirementQty);
+            requirementProgressView.Initialize(ReferenceDataManager.GetNameForItem(requirement.Resource), requirement.Quantity);
 
             // Prepare and organize the view
             requirementProgressGO.transform.SetParent(details.GetComponent<DetailsView>().animator.gameObject.transform, false);
@@ -275,9 +273,9 @@ public class JobPanelView : MonoBehaviour
         progressBarItemNameText.text = ReferenceDataManager.GetNameForItem(job.reward.Resource);
 
         // Update Details height
-        RectTransform gameObject = (RectTransform)details.transform;
+        RectTransform detailsRectTransform = (RectTransform)details.transform;
 
-        gameObject.sizeDelta = new Vector2(gameObject.sizeDelta.x, gameObject.sizeDelta.y + (job.requirements.Count * 53) + Mathf.Abs(additionalHeight));
+        detailsRectTransform.sizeDelta = new Vector2(detailsRectTransform.sizeDelta.x, detailsRectTransform.sizeDelta.y + (job.requirements.Count * 53) + Mathf.Abs(additionalHeight));
 
         // Update detail background
         detailsBGRectTransform.sizeDelta = new Vector2(detailsBGRectTransform.sizeDelta.x, detailsBGRectTransform.sizeDelta.y + (job.requirements.Count * 49) + Mathf.Abs(additionalHeight));
@@ -398,7 +396,7 @@ public class JobPanelView : MonoBehaviour
         {
             bool requirementAvailable;
             bool inHalt = false;
-            string manageString;
+            string requirementText;
 
             if(job.mode == JobPanelMode.Automated)
             {
@@ -406,13 +404,13 @@ public class JobPanelView : MonoBehaviour
                 allRequirementsMet = requirementAvailable && allRequirementsMet;
 
                 // Apply speed boost factor
-                manageString = Math.Round((Main.SpeedBoostEnabled ? Main.SPEED_BOOST_FACTOR : 1.0f) * job.AutomationResourceRequirement(resourceCollection, kvp.Value.requirementQuantity), 2) + "/s";
+                requirementText = Math.Round((Main.SpeedBoostEnabled ? Main.SPEED_BOOST_FACTOR : 1.0f) * job.AutomationResourceRequirement(resourceCollection, kvp.Value.requirementQuantity), 2) + "/s";
             }
             else
             {
                 requirementAvailable = job.manualRequirementAvailable[job.requirementsDict[kvp.Key]];
                 allRequirementsMet = requirementAvailable && allRequirementsMet;
-                manageString = kvp.Value.requirementQuantity.ToString();
+                requirementText = kvp.Value.requirementQuantity.ToString();
             }
 
             if(job.mode == JobPanelMode.Automated && job.Workers <= 0)
@@ -421,7 +419,7 @@ public class JobPanelView : MonoBehaviour
             }
 
             kvp.Value.UpdateView(
-                manageString,
+                requirementText,
                 requirementAvailable,
                 inHalt
             );
@@ -486,13 +484,13 @@ public class JobPanelView : MonoBehaviour
         }
 
         // Job start button UI
-        bool onHype = job.CanBoost() && job.InBoostTarget();
+        bool boostReady = job.CanBoost() && job.InBoostTarget();
 
-        if(onHype && jobButton.label.text == job.Name)
+        if(boostReady && jobButton.label.text == job.Name)
         {
             jobButton.label.text = "Boost!";
         }
-        else if(!onHype && jobButton.label.text != job.Name)
+        else if(!boostReady && jobButton.label.text != job.Name)
         {
             jobButton.label.text = job.Name;
         }
@@ -584,7 +582,7 @@ public class JobPanelView : MonoBehaviour
 
             this.prestigeViewController.OffsetSimplifiedTotalView(!showDetails);
 
-            AudioController.PlayAndDestroy(!showDetails ? "ClickSound" : "PanelOpen", fireThreshold, 1.0f);
+            AudioController.PlayAndDestroy(!showDetails ? "ClickSound" : "PanelOpen", PANEL_SOUND_PITCH_VARIANCE, 1.0f);
 
             return;
         }
@@ -607,7 +605,7 @@ public class JobPanelView : MonoBehaviour
         RecalculatePositions(false);
 
         // Play sound
-        AudioController.PlayAndDestroy(!showDetails ? "ClickSound" : "PanelOpen", fireThreshold, 1.0f);
+        AudioController.PlayAndDestroy(!showDetails ? "ClickSound" : "PanelOpen", PANEL_SOUND_PITCH_VARIANCE, 1.0f);
 
     }
 

@@ -321,7 +321,7 @@ public class AnalyticsController
         unityEventContext.Add(eventName, eventData);
 
         // Analog
-        analyticsEvent.AddEventData(eventName, (object)eventData);
+        analyticsEvent.AddEventData(eventName, eventData);
     }
 
     /// <summary>

@@ -13,16 +13,16 @@ public class JobDetailsRequirementView : MonoBehaviour {
 
    public float requirementQuantity;
 
-   public void Initialize(string resourceName, float resourceMax) {
+   public void Initialize(string resourceName, float quantity) {
       labelText.text = resourceName;
-      quantityText.text = resourceMax.ToString();
-      requirementQuantity = resourceMax;
+      quantityText.text = quantity.ToString();
+      requirementQuantity = quantity;
 
       statusLight.Initialize();
    }
 
-   public void UpdateView(String resourceMax, bool lightStatus, bool resetLight) {
-      quantityText.text = resourceMax;
+   public void UpdateView(String quantity, bool lightStatus, bool resetLight) {
+      quantityText.text = quantity;
 
       statusLight.UpdateView(lightStatus);
 

@@ -57,8 +57,7 @@ public class JobPanelUpgradeIndicatorsView : MonoBehaviour {
    }
 
    private JobPanelUpgradeIndicatorView InitializeIndicatorView(Job job, int upgradeIndex) {
-      JobPanelUpgradeIndicatorView upgradeIndicator = upgradeIndicatorPrefab.InstantiatePrefab<JobPanelUpgradeIndicatorView>(job.GetUpgradeName(upgradeIndex), upgradeIndicatorsContainer);
-      return upgradeIndicator;
+      return upgradeIndicatorPrefab.InstantiatePrefab<JobPanelUpgradeIndicatorView>(job.GetUpgradeName(upgradeIndex), upgradeIndicatorsContainer);
    }
 
    private void PositionIndicatorView(RectTransform indicatorViewRectTransform, int position) {

@@ -104,8 +104,7 @@ public class JobStatusLightView : MonoBehaviour
 
     private int CalculateNextLightStatus(bool isPositiveChange)
     {
-        var status = lightStatus;
-        status = isPositiveChange ? status + 1 : status + -8;
+        var status = isPositiveChange ? lightStatus + 1 : lightStatus - 8;
 
         // Clamp between -16 and 16
         status = ClampLightStatus(status);
@@ -116,8 +115,7 @@ public class JobStatusLightView : MonoBehaviour
     private int ClampLightStatus(int status)
     {
         var minClamped = Mathf.Max(-LIGHT_STATUS_MAX, status);
-        var maxMinClamped = Mathf.Min(LIGHT_STATUS_MAX, minClamped);
-        return maxMinClamped;
+        return Mathf.Min(LIGHT_STATUS_MAX, minClamped);
     }
 
     public void Reset()

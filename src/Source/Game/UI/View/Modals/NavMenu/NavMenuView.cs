@@ -184,10 +184,10 @@ public class NavMenuView : MonoBehaviour
 
             // We need to offset the width and position to give the perception
             // of space between buttons (all but last)
-            float width2 = (i == activeButtons - 1) ? spacing : (spacing - 3);
+            float buttonWidth = (i == activeButtons - 1) ? spacing : (spacing - 3);
 
             RectTransform t = image.transform as RectTransform;
-            t.sizeDelta = new Vector2(width2, t.sizeDelta.y);
+            t.sizeDelta = new Vector2(buttonWidth, t.sizeDelta.y);
             t.anchoredPosition = new Vector2(i * spacing, t.anchoredPosition.y);
             i++;
         }
