@@ -17,15 +17,15 @@ public class BattlePlayerData : ScriptableObject {
 	
 	#region referenceData
 	public void GetDataFromReferences () {
-		Dictionary<ResourceType, JobData> jsonData = ReferenceDataManager.FindJobDataAssets (true);
+		Dictionary<ResourceType, JobData> jobData = ReferenceDataManager.FindJobDataAssets (true);
 		string errorMessage = "Could not find JobData file for BattlePlayerData Health Stat Resource";
-		ReferenceDataManager.UpdateDataForReference (jsonData, healthStatData.resource, ref healthStatData.resourceData, errorMessage);
+		ReferenceDataManager.UpdateDataForReference (jobData, healthStatData.resource, ref healthStatData.resourceData, errorMessage);
 		errorMessage = "Could not find JobData file for BattlePlayerData Shield Stat Resource";
-		ReferenceDataManager.UpdateDataForReference (jsonData, shieldStatData.resource, ref shieldStatData.resourceData, errorMessage);
+		ReferenceDataManager.UpdateDataForReference (jobData, shieldStatData.resource, ref shieldStatData.resourceData, errorMessage);
 		errorMessage = "Could not find JobData file for BattlePlayerData Shield Regeneration Stat Resource";
-		ReferenceDataManager.UpdateDataForReference (jsonData, shieldRegenerationStatData.resource, ref shieldRegenerationStatData.resourceData, errorMessage);
+		ReferenceDataManager.UpdateDataForReference (jobData, shieldRegenerationStatData.resource, ref shieldRegenerationStatData.resourceData, errorMessage);
 		errorMessage = "Could not find JobData file for BattlePlayerData Shield Recovery Stat Resource";
-		ReferenceDataManager.UpdateDataForReference (jsonData, shieldRecoveryStatData.resource, ref shieldRecoveryStatData.resourceData, errorMessage);
+		ReferenceDataManager.UpdateDataForReference (jobData, shieldRecoveryStatData.resource, ref shieldRecoveryStatData.resourceData, errorMessage);
 	}
 
 	public void GetReferencesFromData () {

@@ -81,8 +81,7 @@ public class BattlePlayerView : MonoBehaviour {
                          BattleResourceStatus resourceStatus,
                          ref string lastStatusId,
                          Action<BattleProgress> animationFn = null) {
-    var resourceStatusChanged = DidResourceStatusChange(resourceStatus, lastStatusId);
-    if (resourceStatusChanged) {
+    if (DidResourceStatusChange(resourceStatus, lastStatusId)) {
       UpdateStatusId(resourceStatus, ref lastStatusId);
       progress.UpdateProgress(current: resourceStatus.current, max: resourceStatus.max);
       if (animationFn != null) animationFn(progress);

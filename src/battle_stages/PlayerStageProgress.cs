@@ -39,15 +39,13 @@ namespace Game.Battle {
 
 		public void OnBossEncounter(string stageName) {
 			if (IsValidStage(stageName)) {
-				PlayerStageProgressItem stageProgressItem = stageProgress[stageName];
-				stageProgressItem.OnBossEncounter();
+				stageProgress[stageName].OnBossEncounter();
 			}
 		}
 
 		public void OnBossDefeat(string stageName) {
 			if (IsValidStage(stageName)) {
-				PlayerStageProgressItem stageProgressItem = stageProgress[stageName];
-				stageProgressItem.OnBossDefeat();
+				stageProgress[stageName].OnBossDefeat();
 			}
 		}
 

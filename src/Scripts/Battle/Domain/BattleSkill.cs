@@ -48,7 +48,7 @@ namespace Game.Battle
 
             status = Status.Idle;
 
-            ammo.SetStartingMax(startingAmmo);
+            ammo.SetStartingValue(startingAmmo);
         }
 
         public virtual string SkillName

@@ -88,9 +88,9 @@ namespace Game.Battle
             RegenerateStatus(current);
         }
 
-        public void SetStartingMax(float startingMax)
+        public void SetStartingValue(float startingValue)
         {
-            float safeStart = Mathf.Max(0, startingMax);
+            float safeStart = Mathf.Max(0, startingValue);
             RegenerateStatus(safeStart);
             current = safeStart;
         }

@@ -64,7 +64,7 @@ public class BattleLoadoutSkillsListView : MonoBehaviour
     /// Keeps track of whether a color has been set, and the color override should be applied
     /// when adding new skills.
     /// </summary>
-    private bool colorToggleFlag;
+    private bool colorChangeFlag;
     /// <summary>
     /// The override equip button background color.
     /// </summary>
@@ -96,7 +96,7 @@ public class BattleLoadoutSkillsListView : MonoBehaviour
     public void AddSkill(PlayerSkill playerSkill)
     {
         BattleLoadoutSkillsListItemView listItem = InitializeSkillListItem(playerSkill, skillListItems.Count);
-        if (colorToggleFlag)
+        if (colorChangeFlag)
         {
             // Color already set, apply override color.
             listItem.SetColor(customButtonBgColor);
@@ -122,7 +122,7 @@ public class BattleLoadoutSkillsListView : MonoBehaviour
         }
 
         customButtonBgColor = enabledButtonColor;
-        colorToggleFlag = true;
+        colorChangeFlag = true;
     }
 
 	/// <summary>

@@ -9,14 +9,14 @@ public class BattleSkillTierStars : MonoBehaviour {
   public enum StarSize {
     Small, Medium, Large
   };
-  public StarSize starSpriteSize = StarSize.Medium;
+  public StarSize starSpriteSize = DEFAULT_STAR_SIZE;
 
   public SkillTierStarSprites largeSprites;
   public SkillTierStarSprites mediumSprites;
   public SkillTierStarSprites smallSprites;
 
-  public int totalStars = 3;
-  public int filledStarsInPreview = 1;
+  public int totalStars = DEFAULT_STAR_TOTAL;
+  public int filledStarsInPreview = DEFAULT_FILLED_STARS;
 
   public RectTransform starContainer;
 

@@ -120,7 +120,6 @@ public class BattleStagesView : MonoBehaviour {
 
   private BattleStageView CreateStageView(BattleStageData stageData) {
     GameObject stageViewObj = GameObject.Instantiate(stageViewPrefab);
-    RectTransform stageViewRT = stageViewObj.GetRectTransform();
     BattleStageView stageView = stageViewObj.GetComponent<BattleStageView>();
     stageViewObj.name = stageData.displayName;
     stageViewObj.transform.SetParent(stagesContainer, false);

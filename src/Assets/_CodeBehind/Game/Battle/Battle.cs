@@ -93,8 +93,8 @@ namespace Game.Battle
 				if (equippedSkill != null)
 				{
 					var skillData = equippedSkill.SkillData;
-					float ammoResource = skillData.UsesAmmoResource ? playerAmmoPool.AmmoPerSkill[i] : skillData.ammo;
-					battlePlayerSkills[i] = new BattleSkill(skillData, ammoResource);
+					float startingAmmo = skillData.UsesAmmoResource ? playerAmmoPool.AmmoPerSkill[i] : skillData.ammo;
+					battlePlayerSkills[i] = new BattleSkill(skillData, startingAmmo);
 				}
 			}
 

@@ -10,8 +10,8 @@ namespace Game.Battle
 
         public BattlePlayerAmmoPool(Player player, ResourceCollection resourceCollection, bool shouldConsume = true)
         {
-            var skillToResourceMap = CreateResourceToSkillMap(player.EquippedSkills);
-            ammoPerSkill = CalculateAmmoPerSkill(player.EquippedSkills, skillToResourceMap, resourceCollection);
+            var resourceToSkillMap = CreateResourceToSkillMap(player.EquippedSkills);
+            ammoPerSkill = CalculateAmmoPerSkill(player.EquippedSkills, resourceToSkillMap, resourceCollection);
 
             if (shouldConsume)
                 ammoPool = ConsumeAmmoResources(player.EquippedSkills, resourceCollection);

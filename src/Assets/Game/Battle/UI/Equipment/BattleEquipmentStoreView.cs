@@ -175,11 +175,11 @@ public class BattleEquipmentStoreView : MonoBehaviour
   BattleEquipmentStoreItemView InstantiateStoreItem(string objName)
   {
     GameObject storeItemObj = GameObject.Instantiate(storeItemPrefab);
-    BattleEquipmentStoreItemView storeItemReference = storeItemObj.GetComponent<BattleEquipmentStoreItemView>();
+    BattleEquipmentStoreItemView storeItemView = storeItemObj.GetComponent<BattleEquipmentStoreItemView>();
     storeItemObj.name = objName;
     storeItemObj.transform.SetParent(itemsContainer.transform, false);
 
-    return storeItemReference;
+    return storeItemView;
   }
   
   void OrderStoreItemViews()

@@ -121,7 +121,7 @@ public class BattleLoadoutSkillSlotView : MonoBehaviour
       onSelect(slotIndex);
       
 
-      if (successiveTaps >= 2)
+      if (successiveTaps >= QUICK_TAP_QUANTITY)
       {
         doubleTapTimer = 0;
         successiveTaps = 0;

@@ -88,8 +88,7 @@ public class BattleLoadoutSkillSlotsView : BattleSkillsCollectionView<BattleLoad
   }
   public void SetColor(Color buttonBgColor){
     for(int i =0; i < buttons.Count;i++){
-       BattleLoadoutSkillSlotView slot = buttons[i] as BattleLoadoutSkillSlotView;
-       slot.SetBgColor(buttonBgColor);
+       buttons[i].SetBgColor(buttonBgColor);
     }
   }
   void InitializeLoadoutSlot(BattleLoadoutSkillSlotView loadoutSkillView, Game.Battle.PlayerSkill playerSkill, int index)
